@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TikiHut : Obstacle
+{
+    protected override void Break()
+    {
+        base.Break();
+    }
+}
