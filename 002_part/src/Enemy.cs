@@ -209,7 +209,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 
 		// Cooldowns tick only in PLAY, so other non-paused states freeze attack and hop timers
 		// while the enemy is still drawn.
-		if (primaryAttackCoolingDown && GameData.gameState == GameState.PLAY)
+		if (primaryAttackCoolingDown && GameData.gameState == GameState.PLAYING)
 		{
 			primaryAttackCoolDownRemaining -= Time.deltaTime;
 			if (primaryAttackCoolDownRemaining <= 0)
@@ -218,7 +218,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 			}
 		}
 
-		if (hasSecondaryAttack && secondaryAttackCoolingDown && GameData.gameState == GameState.PLAY)
+		if (hasSecondaryAttack && secondaryAttackCoolingDown && GameData.gameState == GameState.PLAYING)
 		{
 			secondaryAttackCoolDownRemaining -= Time.deltaTime;
 			if (secondaryAttackCoolDownRemaining <= 0)
@@ -227,7 +227,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 			}
 		}
 		
-		if (movementCoolingDown && GameData.gameState == GameState.PLAY)
+		if (movementCoolingDown && GameData.gameState == GameState.PLAYING)
 		{
 			movementCoolDownRemaining -= Time.deltaTime;
 			if (movementCoolDownRemaining <= 0)
@@ -682,7 +682,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 	
 	virtual protected void PlayMoveSound()
 	{
-		if (GameData.gameState != GameState.PLAY) {
+		if (GameData.gameState != GameState.PLAYING) {
 			return;
 		}
 		if (GetComponent<AudioSource>() != null && hopSound != null) {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MapGenerator;
+using static MapGenerator;
 
 /// <summary>
 /// Game service facade with no live connection; it records achievement unlocks in PlayerPrefs and

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using MapGenerator;
+using static MapGenerator;
 
 /// <summary>
 /// Enemy that walks the grid toward the player and fires straight projectiles along its facing.

@@ -77,7 +77,7 @@ public class Hero : MonoBehaviour
     public ImpactStrength primaryAttackImpactStrength = ImpactStrength.High;
     public float primaryAttackPeriod = 0.1f; // How fast the hero attacks
 
-    public DestructionEffect primaryAttackDestructionEffect = DestructionEffect.Explode;
+    public DestructionEffect primaryAttackDestructionEffect = DestructionEffect.Explosion;
     public float primaryAttackForceMultiplier = 1.0f;
 
     [SerializeField] int extraBurstShots; // Each attack shoots more than once at a time.

@@ -110,7 +110,7 @@ public class InstantWeapon : Weapon
                         PlayFleshImpactSound();
                         // A non-piercing shot stops at the first enemy, and the tracer is cut to
                         // that distance.
-                        if (piercing == Piercing.NONE)
+                        if (piercing == Piercing.None)
                         {
                             endPoint = visualOrigin + shotDirection * closest.distance;
                             stopped = true;

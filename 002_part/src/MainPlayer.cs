@@ -299,7 +299,7 @@ public class MainPlayer : MonoBehaviour
 			}
 			else if(enemy != null)
 			{
-				enemy.Damage(1000, transform.position, Vector3.zero);
+				enemy.Damage(1000, transform.position, Vector3.zero, DestructionEffect.None);
 			}
 			else if(flame != null)
 			{

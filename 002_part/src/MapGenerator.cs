@@ -1597,7 +1597,7 @@ public class MapGenerator : MonoBehaviour
                 }
                 case SliceType.Tropics_Start:
                 {
-                    return Jungle.CreateStart(coverage, previousTraversability);
+                    return Jungle.CreateStart(coverage, previousTraversability, false);
                 }
                 case SliceType.Tropics_Start_Rain:
                 {

@@ -1,0 +1,3 @@
+public enum AchievementType {
+	GET300, GET600, PARSECS, GALAXYHOPPER, SMELLBAD, REFLEXES
+}

@@ -1,0 +1,3 @@
+public enum DeathState {
+	None, Sweep, Drown, Shock, Crumble, Burn, Squash, Drag, Dead
+}

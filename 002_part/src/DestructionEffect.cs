@@ -1,0 +1,3 @@
+public enum DestructionEffect {
+	None, Explosion, Electricity, Fire, Laser
+}

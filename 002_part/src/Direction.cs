@@ -1,0 +1,3 @@
+public enum Direction {
+	None, Forward, Back, Left, Right
+}

@@ -1,0 +1,3 @@
+public enum GameState {
+	PLAYING, PAUSED, MENUS, TITLE
+}

@@ -1,0 +1,4 @@
+public interface ICar {
+	// Signed speed along x.
+	float Speed();
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IColliderAccessor {
+	Collider[] Colliders();
+}

@@ -1,0 +1,3 @@
+public enum ImpactStrength {
+	Low, Medium, High, All
+}

@@ -1,0 +1,3 @@
+public enum MenuType {
+	START, DEATH, CHARACTERS, WEAPONS
+}

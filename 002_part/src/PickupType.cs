@@ -1,0 +1,3 @@
+public enum PickupType {
+	Coin, Magnet, Speed, Shield, Weapon
+}

@@ -1,0 +1,3 @@
+public enum Piercing {
+	None, Flesh, Wood, Metal
+}

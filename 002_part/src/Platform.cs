@@ -1,0 +1,3 @@
+public enum Platform {
+	GOOGLE, AMAZON_TV
+}

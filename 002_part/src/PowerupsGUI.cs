@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the seconds left on each active power-up; a label is hidden when its time is 0.
+/// </summary>
+public class PowerupsGUI : MonoBehaviour {
+
+	// One label per PickupType, in enum order; null for types without one.
+	public Text[] labels = new Text[0];
+
+	private static PowerupsGUI instance;
+
+	void Awake() {
+		instance = this;
+	}
+
+	public static void UpdateGUI(PickupType type, float timeLeft) {
+		if (instance == null || (int)type >= instance.labels.Length || instance.labels[(int)type] == null) {
+			return;
+		}
+		Text label = instance.labels[(int)type];
+		label.gameObject.SetActive(timeLeft > 0f);
+		label.text = Mathf.CeilToInt(timeLeft).ToString();
+	}
+}

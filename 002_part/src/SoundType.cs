@@ -1,0 +1,3 @@
+public enum SoundType {
+	COIN, CHACHING, FLICK, HURT, EXPLOSION
+}

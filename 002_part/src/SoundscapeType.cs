@@ -1,0 +1,3 @@
+public enum SoundscapeType {
+	None, Graveyard, Prison, Town, Woods
+}

@@ -1,0 +1,3 @@
+public enum SunStateType {
+	Sunny, Rainy, Night, Lava, DeepJungle, CitySunny
+}

@@ -1,0 +1,3 @@
+public enum TutorialTriggerType {
+	Hop, TurnLeft, TurnRight, Clear, NumTypes
+}

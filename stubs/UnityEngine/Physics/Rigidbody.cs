@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine's Rigidbody (velocity and gravity, no collision response), ForceMode, Collision and RaycastHit.
+namespace UnityEngine
+{
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public bool detectCollisions { get; set; } = true;
+		public float mass { get; set; } = 1;
+		public float drag { get; set; }
+		internal Vector3 accel, angAccel;
+		internal bool sleeping;
+
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+
+		public void MovePosition(Vector3 p) { transform.position = p; }
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			if (isKinematic)
+				return;
+			sleeping = false;
+			if (mode == ForceMode.Force) accel += force / mass;
+			else if (mode == ForceMode.Acceleration) accel += force;
+			else if (mode == ForceMode.Impulse) velocity += force / mass;
+			else velocity += force;
+		}
+
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		{
+			if (isKinematic)
+				return;
+			sleeping = false;
+			if (mode == ForceMode.Force) angAccel += torque / mass;
+			else if (mode == ForceMode.Acceleration) angAccel += torque;
+			else if (mode == ForceMode.Impulse) angularVelocity += torque / mass;
+			else angularVelocity += torque;
+		}
+
+		public void Sleep()
+		{
+			sleeping = true;
+			velocity = angularVelocity = accel = angAccel = Vector3.zero;
+		}
+
+		public void WakeUp() { sleeping = false; }
+
+		internal void Step(float dt)
+		{
+			if (isKinematic || sleeping)
+			{
+				accel = angAccel = Vector3.zero;
+				return;
+			}
+			velocity = (velocity + (accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt) * Mathf.Max(0, 1 - drag * dt);
+			Vector3 w = angularVelocity + angAccel * dt;
+			angularVelocity = w.magnitude > 7 ? w.normalized * 7 : w;
+			accel = angAccel = Vector3.zero;
+			Transform t = transform;
+			t.position += velocity * dt;
+			float a = angularVelocity.magnitude;
+			if (a > 0)
+				t.rotation = Quaternion.AngleAxis(a * dt * Mathf.Rad2Deg, angularVelocity) * t.rotation;
+		}
+	}
+
+	public class Collision
+	{
+		public Collider collider { get; internal set; }
+		public Vector3 relativeVelocity { get; internal set; }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point, normal;
+		public float distance;
+		public Collider collider;
+
+		public Transform transform { get { return collider.transform; } }
+		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+	}
+}
