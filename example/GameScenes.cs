@@ -21,7 +21,7 @@ public static class GameScenes
 	{
 		Host.Reset();
 		// A new process also starts the stand-ins' own state afresh.
-		foreach (Type t in new List<Type>(game.GetTypes()) { typeof(AudioListener), typeof(Tapdaq.TDCallbacks), typeof(Tapdaq.AdManager), typeof(UnityEngine.Purchasing.UnityPurchasing) })
+		foreach (Type t in new List<Type>(game.GetTypes()) { typeof(AudioListener), typeof(Tapdaq.TDCallbacks), typeof(Tapdaq.AdManager), typeof(UnityEngine.Purchasing.UnityPurchasing), typeof(GooglePlayGames.PlayGamesPlatform) })
 		{
 			if (t.ContainsGenericParameters) continue;
 			foreach (FieldInfo f in t.GetFields(All))
@@ -96,7 +96,9 @@ public static class GameScenes
 
 		// Start menu: title, coins, the 3D character picker and its shared buttons.
 		Animation title = start.AddComponent<Animation>();
-		title.AddClip(Anim("TitleIn", 1f), "TitleIn");
+		// The intro mutes the listener (OpenPlayMenu); its end fades the sound back in.
+		title.AddClip(Anim("TitleIn", 1f, "FadeVolume"), "TitleIn");
+		Add<FadeVolumeIn>(start);
 		title.AddClip(Anim("TitleOut", 1f), "TitleOut");
 		Text best = Txt("BestScoreText", s);
 		GameObject coinGo = Go("CoinText", s);
@@ -226,7 +228,10 @@ public static class GameScenes
 		SendEmailToSupport email = Add<SendEmailToSupport>(settings.gameObject, "appName", "Jurassic Hopper 2");
 		Set(sc, "soundOnButton", Btn("SoundOnButton", settings, sc.turnOffSound), "soundOffButton", Btn("SoundOffButton", settings, sc.turnOnSound),
 			"graphicsHighButton", Btn("GraphicsHighButton", settings, () => sc.SetQualityMode(true)),
-			"graphicsLowButton", Btn("GraphicsLowButton", settings, () => sc.SetQualityMode(false)), "signOutButton", Btn("SignOutButton", settings, sc.SignOut));
+			"graphicsLowButton", Btn("GraphicsLowButton", settings, () => sc.SetQualityMode(false), false), "signOutButton", Btn("SignOutButton", settings, sc.SignOut));
+		string[] labels = { "SOUND: ON", "SOUND: OFF", "GRAPHICS: HIGH", "GRAPHICS: LOW" };
+		GameObject[] toggles = { sc.soundOnButton, sc.soundOffButton, sc.graphicsHighButton, sc.graphicsLowButton };
+		for (int i = 0; i < toggles.Length; i++) Txt(toggles[i].name + "Text", toggles[i].transform).text = labels[i];
 		Btn("RestoreButton", settings, purchaser.RestorePurchases);
 		Btn("ReloadDataButton", settings, gc.ReloadGameData);
 		Btn("SupportButton", settings, email.SendEmail);
@@ -237,8 +242,42 @@ public static class GameScenes
 		Btn("DiscordButton", settings, social.OpenDiscord);
 		Btn("RedditButton", settings, social.OpenReddit);
 		Btn("InstagramButton", settings, social.OpenInstagram);
+		OpenAppLink appLink = settings.gameObject.AddComponent<OpenAppLink>();
+		Btn("StorePageButton", settings, appLink.OpenAppUrl);
+		Btn("FacebookPageButton", settings, appLink.OpenFBUrl);
+		Btn("TwitterPageButton", settings, appLink.OpenTwitterUrl);
+		Btn("YoutubePageButton", settings, appLink.OpenYoutubeUrl);
 		CharacterMenuController cm = Add<CharacterMenuController>(charMenu.gameObject, "gc", gc);
 		Btn("CharacterMenuPlayButton", charMenu, cm.PlayPressed);
+		Btn("CharactersButton", s, () => { charMenu.gameObject.SetActive(true); cm.Open(); });
+		// Coins menu: a 3D picker of coin packs (placeholder amounts) below the character picker, its scroll view moving a content panel.
+		Transform coinsMenu = Win("CoinsWindow", c);
+		CoinsMenuController coinsMc = Add<CoinsMenuController>(coinsMenu.gameObject);
+		Btn("CoinsButton", s, () => { coinsMenu.gameObject.SetActive(true); coinsMc.Open(); });
+		ScrollRect coinsScroll = Go("CoinsScrollView", coinsMenu).AddComponent<ScrollRect>();
+		coinsScroll.content = Go("CoinsContent", coinsScroll.transform).AddComponent<RectTransform>();
+		coinsScroll.content.sizeDelta = new Vector2(1000, 100);
+		Text packName = Txt("CoinPackNameText", coinsMenu), packError = Txt("CoinPackErrorText", coinsMenu);
+		GameObject pay = Btn("CoinPackPayButton", coinsMenu, () => { });
+		Transform coinsPicker = Go("CoinsPicker", coinsMenu).transform;
+		coinsPicker.position = new Vector3(0, -2000, 0);
+		Go("CoinsSelectZone", coinsPicker).AddComponent<BoxCollider>().transform.localPosition = new Vector3(0, 0, 5);
+		Transform coinsSpot = Go("CoinsSelectSpot", coinsPicker).transform;
+		Transform coinsRow = Go("CoinsRow", coinsPicker).transform;
+		int[] packs = { 1000, 5000, 10000 };
+		for (int i = 0; i < packs.Length; i++)
+		{
+			GameObject pack = Go("CoinPack" + packs[i], coinsRow);
+			pack.transform.localPosition = new Vector3(2 * i, 0, 0);
+			Add<MenuItemCoins>(pack, "numCoins", packs[i], "nameObj", packName, "networkErrorText", packError, "payButton", pay);
+			Add<MenuItemPicker>(pack, "objectTransform", Go("Model", pack.transform).transform, "selectSpot", coinsSpot, "growTime", 0.25f, "growSize", 1.3f);
+		}
+		coinsMc.scrollBox = Add<ScrollBox3D>(coinsRow.gameObject, "firstInList", coinsRow.GetChild(0), "lastInList", coinsRow.GetChild(packs.Length - 1), "scrollPanel", coinsScroll.content);
+		coinsScroll.onValueChanged.AddListener(coinsMc.scrollBox.Scrolled);
+		// Pad hints: shown on the first pad press, hidden by a press after their grace time.
+		GameObject padHints = Go("PadHintsPanel", c, false);
+		Add<GamePadButtonsThing>(padHints);
+		Add<GamePadButtonsScreen>(Go("GamePadButtonsScreen", c), "gamePadButtonsObj", padHints);
 		GameObject info = Go("Info", c);
 		Animation infoAnim = info.AddComponent<Animation>();
 		infoAnim.clip = Anim("Info", 2f);
@@ -263,6 +302,15 @@ public static class GameScenes
 		Add<MapGenerator>(Root("MapGenerator"));
 		GameObject finger = Go("TapFinger", Root("PlayUI").transform, false);
 		finger.AddComponent<Image>();
+		// The tutorial hints, one per TutorialTriggerType before Clear.
+		GameObject[] hints = new GameObject[(int)TutorialTriggerType.Clear];
+		for (int i = 0; i < hints.Length; i++)
+		{
+			Text hint = Txt((TutorialTriggerType)i + "Hint", finger.transform.parent);
+			hint.text = ((TutorialTriggerType)i).ToString().ToUpper();
+			(hints[i] = hint.gameObject).SetActive(false);
+		}
+		Add<TutorialController>(finger.transform.parent.gameObject, "hints", hints);
 		GameObject player = Root("MainPlayer");
 		player.transform.position = new Vector3(4, 0.5f, 0);
 		CapsuleCollider body = player.AddComponent<CapsuleCollider>();

@@ -14,6 +14,7 @@ public abstract class GameTest
 	protected void Launch()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		Environment.SetEnvironmentVariable("AD_CONFIG_URL", new Uri(Path.Combine(dir, "adConfig.txt")).AbsoluteUri);
 		GameScenes.Launch();
 	}
 

@@ -1801,10 +1801,10 @@ public class MainPlayer : MonoBehaviour
 		}
 
 
-		// Score is the landing row's z and only ever goes up. Achievements need an exact match on
-		// 300, 600 or 1200.
+		// Score is the landing row's z of a hop that moves, and only ever goes up. Achievements need
+		// an exact match on 300, 600 or 1200.
 		int score = (int)nextPos.z;
-		if(score > GameData.GetScore())
+		if(hopDest != groundPosition && score > GameData.GetScore())
 		{
 			GameData.SetScore(score);
 			if(score == 300) { GameServiceManager.Instance.UnlockAchievement(AchievementType.GET300); }

@@ -1049,9 +1049,7 @@ public class MapGenerator : MonoBehaviour
                     }
                     else
                     {
-                        // After the exit slice is queued the code below still runs, so the final
-                        // pass adds the exit and one more city piece, and length can go below
-                        // zero.
+                        // The final pass adds only the exit slice.
                         if (length == 1)
                         {
                             pendingSliceTypes.Add(SliceType.Town_Exit);
@@ -1064,7 +1062,7 @@ public class MapGenerator : MonoBehaviour
                         // A road is always followed by a road-side piece, and a building that is
                         // still standing holds back other features. The 4- or 2-long buildings are
                         // only begun when there is enough length left for them.
-                        if (roll < 0.4f || lastChosenSliceType == SliceType.Road_Emergency || lastChosenSliceType == SliceType.Road_Regular || lastChosenSliceType == SliceType.Road_Parked || Town.LeftBuilding() > 0 || Town.RightBuilding() > 0)
+                        else if (roll < 0.4f || lastChosenSliceType == SliceType.Road_Emergency || lastChosenSliceType == SliceType.Road_Regular || lastChosenSliceType == SliceType.Road_Parked || Town.LeftBuilding() > 0 || Town.RightBuilding() > 0)
                         {
                             int leftBuilding = Town.LeftBuilding();
                             int rightBuilding = Town.RightBuilding();

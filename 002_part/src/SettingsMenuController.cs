@@ -17,6 +17,7 @@ public class SettingsMenuController : MonoBehaviour
         AudioListener.volume = 0;
         // The fade scripts read soundOff == 1 and leave the volume alone.
         GameData.soundOff = 1;
+        PlayerPrefs.SetInt("soundOff", 1);
         soundOnButton.SetActive(false);
         soundOffButton.SetActive(true);
     }
@@ -25,12 +26,16 @@ public class SettingsMenuController : MonoBehaviour
     {
         AudioListener.volume = 1;
         GameData.soundOff = 0;
+        PlayerPrefs.SetInt("soundOff", 0);
         soundOnButton.SetActive(true);
         soundOffButton.SetActive(false);
     }
 
     public void SetQualityMode(bool low)
     {
+        GameData.lowQualityMode = low ? 1 : 0;
+        graphicsHighButton.SetActive(!low);
+        graphicsLowButton.SetActive(low);
     }
 
     /// <summary>

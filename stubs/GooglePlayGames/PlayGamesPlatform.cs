@@ -8,10 +8,19 @@ using GooglePlayGames.BasicApi.SavedGame;
 
 namespace GooglePlayGames
 {
-	public class PlayGamesPlatform : Local, ISavedGameClient
+	public class PlayGamesPlatform : ISocialPlatform, ISavedGameClient
 	{
 		public static PlayGamesPlatform Instance { get; private set; } = new PlayGamesPlatform();
 		public static bool DebugLogEnabled;
+		static bool declineNext;
+
+		public ILocalUser localUser { get; } = new Player();
+
+		// Test-only: nothing in the game or the host calls this; the next sign-in fails, as when the player cancels it.
+		public static void TestDeclineNextSignIn()
+		{
+			declineNext = true;
+		}
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
@@ -50,6 +59,18 @@ namespace GooglePlayGames
 		{
 			string path = PathOf(metadata);
 			completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
+		}
+
+		class Player : ILocalUser
+		{
+			public bool authenticated { get; private set; }
+
+			public void Authenticate(Action<bool> callback)
+			{
+				authenticated = !declineNext;
+				declineNext = false;
+				callback(authenticated);
+			}
 		}
 
 		class SavedGameSlot : ISavedGameMetadata

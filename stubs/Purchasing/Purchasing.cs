@@ -103,6 +103,8 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			store = new Store { products = builder.products, listener = listener };
+			// The store account remembers approved purchases for this process: their receipts come back at the next launch.
+			foreach (Product p in store.products.all) StoreTestHooks.receipts.TryGetValue(Application.persistentDataPath + p.definition.id, out p.receipt);
 			listener.OnInitialized(store, store);
 		}
 	}
@@ -156,10 +158,14 @@ namespace UnityEngine.Purchasing
 	// Test-only: nothing in the game or the host calls this; a test approves a purchase as if paid.
 	public static class StoreTestHooks
 	{
+		// The device's store account while this process runs (its save folder and product id), never written to disk.
+		internal static readonly Dictionary<string, string> receipts = new Dictionary<string, string>();
+
 		public static PurchaseProcessingResult ApprovePurchase(string productId)
 		{
 			Product product = UnityPurchasing.store.products.WithID(productId);
 			product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"" + productId + "\"}";
+			receipts[Application.persistentDataPath + productId] = product.receipt;
 			return UnityPurchasing.store.listener.ProcessPurchase(new PurchaseEventArgs(product));
 		}
 	}

@@ -37,7 +37,7 @@ namespace Tapdaq
 	{
 		static Dictionary<string, bool> ready = new Dictionary<string, bool>();
 
-		// Test-only: nothing in the game or the host calls this; the next Show* of this tag plays it.
+		// Test-only: nothing in the game or the host calls this; the next Show* of this tag ("banner": ShowBanner) plays it.
 		public static void TestMakeReady(string tag, bool watchedToEnd)
 		{
 			ready[tag] = watchedToEnd;
@@ -51,8 +51,8 @@ namespace Tapdaq
 		public static void LoadVideo(string tag) { }
 		public static void LoadRewardedVideo(string tag) { }
 		public static void RequestBanner(TDMBannerSize size) { }
-		public static bool IsBannerReady() { return false; }
-		public static void ShowBanner(TDBannerPosition position) { }
+		public static bool IsBannerReady() { return ready.ContainsKey("banner"); }
+		public static void ShowBanner(TDBannerPosition position) { ready.Remove("banner"); }
 		public static void HideBanner() { }
 		public static bool IsVideoReady(string tag) { return ready.ContainsKey(tag); }
 		public static bool IsRewardedVideoReady(string tag) { return ready.ContainsKey(tag); }
@@ -60,13 +60,26 @@ namespace Tapdaq
 		public static void ShowRewardVideo(string tag) { Show(tag, "REWARD_AD"); }
 		public static void ShowInterstitial(string tag) { Show(tag, "INTERSTITIAL"); }
 
+		static TDAdEvent playing;
+		static bool playingWatched;
+
+		// The ad plays until the next frame starts; then its callbacks come, as a real ad's come after it was shown.
 		static void Show(string tag, string adType)
 		{
-			bool watched;
-			if (!ready.TryGetValue(tag, out watched)) return;
+			if (!ready.TryGetValue(tag, out playingWatched)) return;
 			ready.Remove(tag);
-			if (watched && adType == "REWARD_AD" && TDCallbacks.RewardVideoValidated != null) TDCallbacks.RewardVideoValidated(new TDVideoReward());
-			if (TDCallbacks.AdClosed != null) TDCallbacks.AdClosed(new TDAdEvent { adType = adType, tag = tag });
+			playing = new TDAdEvent { adType = adType, tag = tag };
+			UnityEngine.Host.OnFrameStart += Close;
+		}
+
+		static void Close()
+		{
+			UnityEngine.Host.OnFrameStart -= Close;
+			TDAdEvent e = playing;
+			playing = null;
+			if (e == null) return;
+			if (playingWatched && e.adType == "REWARD_AD" && TDCallbacks.RewardVideoValidated != null) TDCallbacks.RewardVideoValidated(new TDVideoReward());
+			if (TDCallbacks.AdClosed != null) TDCallbacks.AdClosed(e);
 		}
 	}
 }

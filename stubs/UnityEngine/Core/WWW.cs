@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW: the request runs in the background (HttpClient, or the file for file://).
+// Stand-in for the Unity engine's WWW: runs in the background; file:// reads the file, a loopback host is fetched, others are unreachable.
 using System;
 using System.IO;
 using System.Net;
@@ -25,6 +25,7 @@ namespace UnityEngine
 				try
 				{
 					if (url.StartsWith("file://")) bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+					else if (!new Uri(url).IsLoopback) throw new HttpRequestException("Cannot resolve destination host");
 					else
 					{
 						var r = await http.GetAsync(url);

@@ -51,8 +51,25 @@ namespace UnityEngine.UI
 		public bool horizontal = true, vertical = true;
 		public float scrollSensitivity = 1;
 		Vector2 pos;
+		Vector3 home;
 
-		public Vector2 normalizedPosition { get { return pos; } set { pos = value; onValueChanged.Invoke(pos); } }
+		void Awake() { if (content != null) home = content.localPosition; }
+
+		// The content moves left by its width as x goes 0 to 1; content moved from outside moves x with it.
+		Vector3 ContentAt(float x) { return home - new Vector3(x * content.sizeDelta.x, 0, 0); }
+
+		public Vector2 normalizedPosition
+		{
+			get { return pos; }
+			set { pos = value; if (content != null) content.localPosition = ContentAt(pos.x); onValueChanged.Invoke(pos); }
+		}
+
+		void LateUpdate()
+		{
+			if (content != null && content.localPosition != ContentAt(pos.x))
+				normalizedPosition = new Vector2((home.x - content.localPosition.x) / content.sizeDelta.x, pos.y);
+		}
+
 		public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
 		public float verticalNormalizedPosition { get { return pos.y; } set { normalizedPosition = new Vector2(pos.x, value); } }
 
