@@ -44,14 +44,14 @@ public static class Commands
 		else b.OnPointerClick(new PointerEventData(EventSystem.current));
 	}
 
-	// One frame of a pad control held down, then released.
+	// A tap: a pad control held down for two frames (a shot fires on the frame after the press), then released.
 	static void Pad(string control)
 	{
 		Dictionary<string, Vector2> dirs = new Dictionary<string, Vector2> { { "up", Vector2.up }, { "down", -Vector2.up }, { "left", -Vector2.right }, { "right", Vector2.right } };
 		InputDevice pad = InputManager.ActiveDevice;
 		string[] names = dirs.ContainsKey(control) ? new[] { "DPad", "LeftStick" } : new[] { control == "trigger" ? "RightTrigger" : "Action" + control.Substring(6) };
 		foreach (string n in names) pad.Press(n, dirs.ContainsKey(control) ? dirs[control] : Vector2.zero);
-		Host.Step();
+		Host.Frames(2);
 		foreach (string n in names) pad.Release(n);
 	}
 
@@ -73,12 +73,14 @@ public static class Commands
 		foreach (Transform k in t) Show(k);
 	}
 
-	// The rows from 2 behind the player to 7 ahead, farthest first: . walkable, # blocked, ~ deadly, P the player.
+	// The rows from 2 behind the player to 7 ahead, farthest first: . walkable, # blocked, ~ deadly, P the player, E an enemy.
 	static void Board()
 	{
 		MainPlayer p = MainPlayer.Instance;
 		if (p == null) return;
 		int px = Mathf.RoundToInt(p.transform.position.x), pz = Mathf.RoundToInt(p.transform.position.z);
+		HashSet<(int, int)> foes = new HashSet<(int, int)>();
+		foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) foes.Add((Mathf.RoundToInt(e.transform.position.x), Mathf.RoundToInt(e.transform.position.z)));
 		List<Slice> rows = new List<Slice>(Object.FindObjectsOfType<Slice>());
 		rows.RemoveAll(s => s.Index() < pz - 2 || s.Index() > pz + 7);
 		rows.Sort((u, v) => v.Index().CompareTo(u.Index()));
@@ -86,7 +88,7 @@ public static class Commands
 		{
 			StringBuilder marks = new StringBuilder();
 			for (int x = 0; x < s.walkability.Length; x++)
-				marks.Append(s.Index() == pz && x == px ? 'P' : s.DeathAt(x) ? '~' : s.WalkableAt(x) ? '.' : '#');
+				marks.Append(s.Index() == pz && x == px ? 'P' : foes.Contains((x, s.Index())) ? 'E' : s.DeathAt(x) ? '~' : s.WalkableAt(x) ? '.' : '#');
 			Console.WriteLine(s.name.Replace("(Clone)", "").PadRight(24) + marks);
 		}
 	}

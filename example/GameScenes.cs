@@ -175,7 +175,7 @@ public static class GameScenes
 		// In-game HUD.
 		Transform h = hud.transform;
 		GameObject pause = Btn("PauseButton", h, () => gc.Pause(true));
-		GameObject unpause = Btn("UnpauseButton", h, () => gc.Pause(false), false);
+		GameObject unpause = Btn("UnpauseButton", h, gc.RunPauseCountdown, false);
 		GameObject score = Go("ScoreText", h);
 		score.AddComponent<Text>();
 		Add<ScoreText>(score, "topScore", Txt("TopScoreText", h));
@@ -312,6 +312,8 @@ public static class GameScenes
 		}
 		Add<TutorialController>(finger.transform.parent.gameObject, "hints", hints);
 		GameObject player = Root("MainPlayer");
+		// Layer 8: the player, what enemy strikes look for.
+		player.layer = 8;
 		player.transform.position = new Vector3(4, 0.5f, 0);
 		CapsuleCollider body = player.AddComponent<CapsuleCollider>();
 		body.radius = 0.3f;

@@ -148,7 +148,8 @@ public static class Prefabs
 			Add<T>(g, field, value);
 			return g;
 		}
-		TutorialTriggerType[] hintTypes = { TutorialTriggerType.Hop, TutorialTriggerType.TurnLeft, TutorialTriggerType.Hop, TutorialTriggerType.Clear, TutorialTriggerType.TurnRight, TutorialTriggerType.Clear };
+		// TutorialJH.triggers[n]: the hint for the move its row asks for (1 FirstKink right, 2 SecondKinkPre on, 3 SecondKink left).
+		TutorialTriggerType[] hintTypes = { TutorialTriggerType.Hop, TutorialTriggerType.TurnRight, TutorialTriggerType.Hop, TutorialTriggerType.TurnLeft, TutorialTriggerType.Clear, TutorialTriggerType.Clear };
 		GameObject[] hints = Array.ConvertAll(hintTypes, h =>
 		{
 			GameObject g = P("Hint" + h, 2);

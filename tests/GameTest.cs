@@ -15,6 +15,7 @@ public abstract class GameTest
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		Environment.SetEnvironmentVariable("AD_CONFIG_URL", new Uri(Path.Combine(dir, "adConfig.txt")).AbsoluteUri);
+		UnityEngine.Random.InitState(1);
 		GameScenes.Launch();
 	}
 

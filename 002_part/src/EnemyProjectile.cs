@@ -22,7 +22,7 @@ public class EnemyProjectile : MonoBehaviour
 	{	
 		transform.position = position;
 		transform.rotation = Quaternion.LookRotation(direction);
-		shooter = shooter;
+		shooter = creator as Enemy;
 		
 		if (!canDeflect && creator != null) {
 			var collider1 = GetComponentInChildren<Collider>();

@@ -7,7 +7,7 @@ public class ExplodingBarrel : Obstacle
 
 	private bool didExplode = false;
 	
-	virtual protected void Break()
+	protected override void Break()
 	{
 		// Break plays its animation only once, however many hits arrive.
 		if (didExplode) {
