@@ -73,7 +73,8 @@ public static class Commands
 		foreach (Transform k in t) Show(k);
 	}
 
-	// The rows from 2 behind the player to 7 ahead, farthest first: . walkable, # blocked, ~ deadly, P the player, E an enemy.
+	// The rows from 2 behind the player to 7 ahead, farthest first: . walkable, # blocked, ~ deadly, P the player, E an enemy;
+	// pickups: $ a coin, m a magnet, s speed, h a shield, w a weapon.
 	static void Board()
 	{
 		MainPlayer p = MainPlayer.Instance;
@@ -81,6 +82,9 @@ public static class Commands
 		int px = Mathf.RoundToInt(p.transform.position.x), pz = Mathf.RoundToInt(p.transform.position.z);
 		HashSet<(int, int)> foes = new HashSet<(int, int)>();
 		foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) foes.Add((Mathf.RoundToInt(e.transform.position.x), Mathf.RoundToInt(e.transform.position.z)));
+		Dictionary<(int, int), char> loot = new Dictionary<(int, int), char>();
+		foreach (Pickup k in Object.FindObjectsOfType<Pickup>())
+			if (k.GetComponent<Collider>().enabled) loot[(Mathf.RoundToInt(k.transform.position.x), Mathf.RoundToInt(k.transform.position.z))] = "$mshw"[(int)k.pickupType];
 		List<Slice> rows = new List<Slice>(Object.FindObjectsOfType<Slice>());
 		rows.RemoveAll(s => s.Index() < pz - 2 || s.Index() > pz + 7);
 		rows.Sort((u, v) => v.Index().CompareTo(u.Index()));
@@ -88,7 +92,7 @@ public static class Commands
 		{
 			StringBuilder marks = new StringBuilder();
 			for (int x = 0; x < s.walkability.Length; x++)
-				marks.Append(s.Index() == pz && x == px ? 'P' : foes.Contains((x, s.Index())) ? 'E' : s.DeathAt(x) ? '~' : s.WalkableAt(x) ? '.' : '#');
+				marks.Append(s.Index() == pz && x == px ? 'P' : foes.Contains((x, s.Index())) ? 'E' : loot.ContainsKey((x, s.Index())) ? loot[(x, s.Index())] : s.DeathAt(x) ? '~' : s.WalkableAt(x) ? '.' : '#');
 			Console.WriteLine(s.name.Replace("(Clone)", "").PadRight(24) + marks);
 		}
 	}

@@ -415,10 +415,12 @@ public static class GameScenes
 	}
 
 	// Adds a game component as a scene asset holds it (serialized arrays empty, strings "", serializable classes made), then sets fields.
-	static T Add<T>(GameObject g, params object[] fields) where T : Component
+	internal static T Add<T>(GameObject g, params object[] fields) where T : Component { return (T)Add(g, typeof(T), fields); }
+
+	internal static Component Add(GameObject g, Type type, params object[] fields)
 	{
-		T c = g.AddComponent<T>();
-		for (Type t = typeof(T); t.Assembly == game; t = t.BaseType)
+		Component c = g.AddComponent(type);
+		for (Type t = type; t.Assembly == game; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(All))
 			{
 				Type ft = f.FieldType;
@@ -431,7 +433,7 @@ public static class GameScenes
 	}
 
 	// Sets inspector fields by name (public or [SerializeField]); pairs of name and value.
-	static T Set<T>(T o, params object[] fields)
+	internal static T Set<T>(T o, params object[] fields)
 	{
 		for (int i = 0; i < fields.Length; i += 2)
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static GameScenes;
 
 // The placeholder prefabs the PrefabFactory hands out: no art, the components and inspector fields the game reads.
 // Layers: 2 triggers (outside every cast), 10 obstacles (block sight lines and auto-aim), 11 enemies, herders, plants (what beams and blasts hit).
@@ -39,8 +40,9 @@ public static class Prefabs
 		Add<Flame>(flame);
 		Add<FlameEmitter>(f.flameEmitter = P("FlameEmitter"), "flameObject", flame);
 
-		f.pickups = new GameObject[5];
-		for (int i = 0; i < 5; i++) f.pickups[i] = Loot(((PickupType)i).ToString(), (PickupType)i);
+		// The power-ups the rows hand out: Coin, Magnet, Speed, Shield; weapons are weaponPickups.
+		f.pickups = new GameObject[4];
+		for (int i = 0; i < 4; i++) f.pickups[i] = Loot(((PickupType)i).ToString(), (PickupType)i);
 		f.weaponPickups = new GameObject[3];
 		for (int i = 0; i < 3; i++) Add<Weapon>(f.weaponPickups[i] = Loot(((WeaponType)i).ToString(), PickupType.Weapon), "ammo", 1, "damage", 1);
 
@@ -272,7 +274,7 @@ public static class Prefabs
 		GameObject g = P(name + "Pickup", 2);
 		g.AddComponent<MeshRenderer>();
 		Box(g, 0.6f, 1, 0.6f, true);
-		Add<Pickup>(g, "pickupType", type, "timer", 10f);
+		Add<Pickup>(g, "pickupType", type, "timer", 10f, "multiplier", type == PickupType.Speed ? 1.5f : 1f);
 		return g;
 	}
 
@@ -294,6 +296,10 @@ public static class Prefabs
 		Box(g, 0.8f, 1, 0.8f, true);
 		Body(g);
 		g.AddComponent<AudioSource>();
+		// A gib that sleeps in the body until the enemy dies, then flies off.
+		GameObject gib = Kid(g, "Gib", Vector3.up * 0.5f);
+		Body(gib).useGravity = true;
+		Add<Gibs>(gib, "startAsleep", true, "ttl", 2f);
 		T e = Add<T>(g);
 		e.health = 2;
 		e.activationRange = 8;
@@ -323,29 +329,5 @@ public static class Prefabs
 		g.AddComponent<Animation>();
 		Add<T>(g, "piercing", Piercing.Metal, "breakable", true, "health", 3);
 		return g;
-	}
-
-	static T Add<T>(GameObject g, params object[] fields) where T : Component { return (T)Add(g, typeof(T), fields); }
-
-	// Adds a game component as a prefab asset holds it (serialized arrays empty, strings ""), then sets fields: pairs of name and value.
-	static Component Add(GameObject g, Type type, params object[] fields)
-	{
-		Component c = g.AddComponent(type);
-		for (Type t = type; t.Assembly == typeof(Slice).Assembly; t = t.BaseType)
-			foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
-				if (f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-					f.SetValue(c, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : null);
-		return Set(c, fields);
-	}
-
-	static T Set<T>(T c, params object[] fields)
-	{
-		for (int i = 0; i < fields.Length; i += 2)
-		{
-			FieldInfo f = null;
-			for (Type t = c.GetType(); f == null; t = t.BaseType) f = t.GetField((string)fields[i], All);
-			f.SetValue(c, fields[i + 1]);
-		}
-		return c;
 	}
 }

@@ -103,12 +103,15 @@ public class DeathTests : GameTest
 	}
 
 	[Fact]
-	public void SkipOrTimeoutGoesBackToStartMenuWithPlaySceneReloaded()
+	public void SkipShowsInterstitialAndSkipOrTimeoutReloadsPlayBehindStartMenu()
 	{
-		Play();
+		Launch();
+		Run("wait 61", "click PlayButton", "wait 3");
 		MainPlayer first = MainPlayer.Instance;
+		AdManager.TestMakeReady("video", true);
 		Die();
 		Run("click SkipButton", "frames 2");
+		Assert.False(AdManager.IsVideoReady("video"));
 		Assert.True(first == null);
 		Assert.True(Active("StartMenu"));
 		Assert.False(Active("ContinuePopup"));
@@ -152,14 +155,14 @@ public class DeathTests : GameTest
 		Run("click ContinueButton");
 		Assert.Equal(150, GameData.GetNumCoins());
 		Assert.Equal(1, PlayerPrefs.GetInt("doneContinue"));
+		AdManager.TestMakeReady("rewarded", true);
 		Die();
 		Assert.False(Active("ContinuePopup"));
 		Assert.True(Active("DeathMenu"));
 
 		Run("click HomeButton", "wait 2", "click PlayButton", "wait 3");
 		Die();
-		Assert.False(Active("ContinuePopup"));
-		Assert.True(Active("DeathMenu"));
+		Assert.True(Active("ContinueVidIcon"));
 	}
 
 	[Fact]
@@ -167,16 +170,21 @@ public class DeathTests : GameTest
 	{
 		Play();
 		PlayerPrefs.SetInt("doneContinue", 1);
+		Die();
+		Assert.False(Active("ContinuePopup"));
+		Assert.True(Active("DeathMenu"));
+
+		Run("click HomeButton", "wait 2", "click PlayButton", "wait 3");
 		AdManager.TestMakeReady("rewarded", false);
 		Die();
 		Assert.True(Active("ContinueVidIcon"));
-		Run("click ContinueButton");
+		Run("click ContinueButton", "frames 1");
 		Assert.True(MainPlayer.Instance.IsDead());
 		Run("click SkipButton", "frames 2", "wait 2", "click PlayButton", "wait 3");
 
 		AdManager.TestMakeReady("rewarded", true);
 		Die();
-		Run("click ContinueButton");
+		Run("click ContinueButton", "frames 1");
 		Assert.False(MainPlayer.Instance.IsDead());
 		Die();
 

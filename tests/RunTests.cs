@@ -7,7 +7,7 @@ public class RunTests : GameTest
 	static int X => Mathf.RoundToInt(MainPlayer.Instance.transform.position.x);
 	static int Z => Mathf.RoundToInt(MainPlayer.Instance.transform.position.z);
 
-	// Launch, then Play: the run starts with its two automatic hops.
+	// Launch with Random seeded, then Play: the run starts with its two automatic hops.
 	void Play(int seed = 1)
 	{
 		Launch();

@@ -15,6 +15,15 @@ public class PowerupsGUI : MonoBehaviour {
 		instance = this;
 	}
 
+	// The HUD outlives the run: a new run starts with no power-up shown.
+	void OnDisable() {
+		foreach (Text label in labels) {
+			if (label != null) {
+				label.gameObject.SetActive(false);
+			}
+		}
+	}
+
 	public static void UpdateGUI(PickupType type, float timeLeft) {
 		if (instance == null || (int)type >= instance.labels.Length || instance.labels[(int)type] == null) {
 			return;
