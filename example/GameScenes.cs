@@ -326,7 +326,7 @@ public static class GameScenes
 		reach.isTrigger = true;
 		reach.radius = 3f;
 		magnet.AddComponent<Rigidbody>().isKinematic = true;
-		Add<MainPlayer>(player, "tapFinger", finger, "magnet", Add<Magnet>(magnet));
+		Add<MainPlayer>(player, "tapFinger", finger, "magnet", Add<Magnet>(magnet), "gameplayUI", GameController.gc.gameplayUI);
 		GameObject boat = Root("Catamaran");
 		boat.transform.position = new Vector3(4, 0, 0);
 		Animation takeoff = boat.AddComponent<Animation>();

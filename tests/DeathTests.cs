@@ -20,17 +20,21 @@ public class DeathTests : GameTest
 		return null;
 	}
 
-	// A run whose two opening hops have landed (row 2: a checkpoint).
-	void Play(int best = 0)
+	// The start menu of a launch whose save holds this best score.
+	void Open(int best)
 	{
 		Launch();
-		if (best > 0)
-		{
-			Host.Quit();
-			PlayerPrefs.SetInt("topScore", best);
-			PlayerPrefs.Save();
-			Launch();
-		}
+		Host.Quit();
+		PlayerPrefs.SetInt("topScore", best);
+		PlayerPrefs.Save();
+		Launch();
+		Run("wait 2");
+	}
+
+	// A run whose two opening hops have landed (row 2: a checkpoint).
+	void Play()
+	{
+		Launch();
 		Run("wait 2", "click PlayButton", "wait 3");
 	}
 
@@ -58,20 +62,37 @@ public class DeathTests : GameTest
 		Run("wait 3");
 		Assert.Equal(GameState.MENUS, GameData.gameState);
 		Assert.True(Active("ContinuePopup"));
+		Assert.False(Active("GameplayUI"));
 		Assert.Equal("CONTINUE", TextOf("ContinueButtonText"));
 		Assert.Equal("2", TextOf("ContinueScoreText"));
 		Assert.Equal(2, PlayerPrefs.GetInt("topScore"));
 	}
 
 	[Fact]
+	public void DamageTakesAHeartAndTheLastHitCrumbles()
+	{
+		Play();
+		GroundShockEffect.Create(MainPlayer.Instance.transform.position, 0.2f);
+		Run("frames 2");
+		Assert.Equal(3, GameData.playerHealth);
+		Assert.True(Active("Heart3"));
+		Assert.False(Active("Heart4"));
+		Assert.True(GameObject.Find("BloodFlash").GetComponent<Animation>().isPlaying);
+		for (int i = 0; i < 3; i++)
+		{
+			GroundShockEffect.Create(MainPlayer.Instance.transform.position, 0.2f);
+			Run("wait 0.5");
+		}
+		Assert.False(Active("Heart1"));
+		Assert.True(MainPlayer.Instance.IsDead());
+		Run("wait 3");
+		Assert.True(Active("ContinuePopup"));
+	}
+
+	[Fact]
 	public void DrowningBeforeAnyCheckpointOpensDeathMenuWithScoreAndBest()
 	{
-		Launch();
-		Host.Quit();
-		PlayerPrefs.SetInt("topScore", 7);
-		PlayerPrefs.Save();
-		Launch();
-		Run("wait 2");
+		Open(7);
 		Slice river = Row(1);
 		for (int i = 0; i < river.death.Length; i++) river.death[i] = true;
 		Run("click PlayButton", "wait 6");
@@ -88,6 +109,7 @@ public class DeathTests : GameTest
 	{
 		Play();
 		Vector3 checkpoint = MainPlayer.Instance.transform.position;
+		// With no popup up, a tap on continue changes nothing.
 		Run("click ContinueButton");
 		Assert.False(MainPlayer.Instance.IsDead());
 		Die();
@@ -105,6 +127,7 @@ public class DeathTests : GameTest
 	[Fact]
 	public void SkipShowsInterstitialAndSkipOrTimeoutReloadsPlayBehindStartMenu()
 	{
+		// Interstitials wait out the first 60 s.
 		Launch();
 		Run("wait 61", "click PlayButton", "wait 3");
 		MainPlayer first = MainPlayer.Instance;
@@ -131,7 +154,9 @@ public class DeathTests : GameTest
 	public void PauseStopsPlayAndUnpauseCountsDownThenResumes()
 	{
 		Play();
-		Run("key Escape", "click PauseButton", "pad up", "wait 1");
+		Run("key Escape");
+		Assert.Equal(GameState.PLAYING, GameData.gameState);
+		Run("click PauseButton", "pad up", "wait 1");
 		Assert.Equal(GameState.PAUSED, GameData.gameState);
 		Assert.Equal(2, GameData.GetScore());
 		Run("click UnpauseButton");
@@ -201,7 +226,8 @@ public class DeathTests : GameTest
 	[Fact]
 	public void EqualScoreIsNotANewBestButHigherIs()
 	{
-		Play(2);
+		Open(2);
+		Run("click PlayButton", "wait 3");
 		StringWriter log = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(log);
