@@ -97,7 +97,7 @@ public static class GameScenes
 		// Start menu: title, coins, the 3D character picker and its shared buttons.
 		Animation title = start.AddComponent<Animation>();
 		// The intro mutes the listener (OpenPlayMenu); its end fades the sound back in.
-		title.AddClip(Anim("TitleIn", 1f, "FadeVolume"), "TitleIn");
+		title.AddClip(Anim("TitleIn", 1f, "FadeVolume", 1f), "TitleIn");
 		Add<FadeVolumeIn>(start);
 		title.AddClip(Anim("TitleOut", 1f), "TitleOut");
 		Text best = Txt("BestScoreText", s);
@@ -106,7 +106,7 @@ public static class GameScenes
 		coinGo.AddComponent<AudioSource>();
 		GameObject plus = Go("PlusCoins", coinGo.transform, false);
 		Animation plusAnim = plus.AddComponent<Animation>();
-		plusAnim.clip = Anim("PlusCoins", 1f, "Disable");
+		plusAnim.clip = Anim("PlusCoins", 1f, "Disable", 1f);
 		PlusCoins plusCoins = Add<PlusCoins>(plus, "coinsText", Txt("PlusCoinsText", plus.transform));
 		CoinText coinText = Add<CoinText>(coinGo, "coinSound", Clip("Coin1"), "coinSound2", Clip("Coin2"), "plusCoins", plusCoins);
 		GameObject unlocked = Go("UnlockedCharactersText", s);
@@ -407,11 +407,12 @@ public static class GameScenes
 
 	static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
 
-	static AnimationClip Anim(string name, float length, string endEvent = null)
+	// A blank clip with events: pairs of function name and time.
+	internal static AnimationClip Anim(string name, float length, params object[] events)
 	{
-		AnimationClip clip = new AnimationClip { name = name, length = length };
-		if (endEvent != null) clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
-		return clip;
+		AnimationClip c = new AnimationClip { name = name, length = length };
+		for (int i = 0; i < events.Length; i += 2) c.AddEvent(new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] });
+		return c;
 	}
 
 	// Adds a game component as a scene asset holds it (serialized arrays empty, strings "", serializable classes made), then sets fields.

@@ -8,7 +8,6 @@ using static GameScenes;
 // Layers: 2 triggers (outside every cast), 10 obstacles (block sight lines and auto-aim), 11 enemies, herders, plants (what beams and blasts hit).
 public static class Prefabs
 {
-	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 	static PrefabFactory proto;
 
 	// Once a launch: build the prefabs (Host.MakePrefab keeps them across scene loads).
@@ -259,12 +258,11 @@ public static class Prefabs
 		return g.transform;
 	}
 
-	// A blank clip with events: pairs of function name and time.
+	// The clip made g's default one.
 	static void Anim(GameObject g, string name, float length, params object[] events)
 	{
 		Animation a = g.GetComponent<Animation>() ?? g.AddComponent<Animation>();
-		AnimationClip c = new AnimationClip { name = name, length = length };
-		for (int i = 0; i < events.Length; i += 2) c.AddEvent(new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] });
+		AnimationClip c = GameScenes.Anim(name, length, events);
 		a.AddClip(c, name);
 		a.clip = c;
 	}
