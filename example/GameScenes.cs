@@ -225,7 +225,7 @@ public static class GameScenes
 		Add<SharesCountText>(sharesCount);
 		Btn("ShareButton", shares, social.Share);
 		SettingsMenuController sc = Add<SettingsMenuController>(settings.gameObject);
-		SendEmailToSupport email = Add<SendEmailToSupport>(settings.gameObject, "appName", "Jurassic Hopper 2");
+		SendEmailToSupport email = Add<SendEmailToSupport>(settings.gameObject, "appName", "Game");
 		Set(sc, "soundOnButton", Btn("SoundOnButton", settings, sc.turnOffSound), "soundOffButton", Btn("SoundOffButton", settings, sc.turnOnSound),
 			"graphicsHighButton", Btn("GraphicsHighButton", settings, () => sc.SetQualityMode(true)),
 			"graphicsLowButton", Btn("GraphicsLowButton", settings, () => sc.SetQualityMode(false), false), "signOutButton", Btn("SignOutButton", settings, sc.SignOut));

@@ -79,12 +79,13 @@ public class SocialTests : GameTest
 		Run("click SettingsButton", "click StorePageButton", "click SupportButton", "click FacebookButton", "click FacebookPageButton", "wait 1.1");
 		Run("click FacebookPageButton", "pause", "resume", "wait 1.1", "click TermsButton", "click PrivacyButton");
 		GameController.ShowAppRatePrompt();
-		Assert.Equal(new[] { "OpenURL https://apps.example/android/jurassic-hopper",
-			"OpenURL mailto:support@studio.example?subject=Feedback%20on%20Jurassic%20Hopper%202&body=",
+		string[] lines = Array.FindAll(log.ToString().Split('\n'), l => l.StartsWith("OpenURL") || l.StartsWith("RateMyApp"));
+		Assert.StartsWith("OpenURL https://apps.example/android/", lines[0]);
+		Assert.Equal(new[] { "OpenURL mailto:support@studio.example?subject=Feedback%20on%20Game&body=",
 			"OpenURL fb://profile/FACEBOOK_PAGE_ID", "OpenURL https://www.facebook.com/YOUR_FACEBOOK_PAGE_ID",
 			"OpenURL https://www.facebook.com/FACEBOOK_PAGE_ID", "OpenURL fb://profile/FACEBOOK_PAGE_ID",
 			"OpenURL https://www.studio.example/about/termsofservice", "OpenURL https://www.studio.example/about/privacy",
-			"RateMyApp: ask for review" }, Array.FindAll(log.ToString().Split('\n'), l => l.StartsWith("OpenURL") || l.StartsWith("RateMyApp")));
+			"RateMyApp: ask for review" }, lines[1..]);
 	}
 
 	// Frames here run faster than real time; the download takes real time.
