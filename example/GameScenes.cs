@@ -369,7 +369,7 @@ public static class GameScenes
 		roots.Clear();
 	}
 
-	static GameObject Go(string name, Transform parent, bool active = true)
+	internal static GameObject Go(string name, Transform parent, bool active = true)
 	{
 		GameObject g = new GameObject(name);
 		if (parent != null) g.transform.SetParent(parent, false);

@@ -218,8 +218,7 @@ public static class Prefabs
 
 	static GameObject Kid(GameObject parent, string name, Vector3 at)
 	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform, false);
+		GameObject g = Go(name, parent.transform);
 		g.transform.localPosition = at;
 		g.layer = parent.layer;
 		return g;

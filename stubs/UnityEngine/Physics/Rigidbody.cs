@@ -30,15 +30,12 @@ namespace UnityEngine
 			else velocity += force;
 		}
 
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		public void AddTorque(Vector3 torque)
 		{
 			if (isKinematic)
 				return;
 			sleeping = false;
-			if (mode == ForceMode.Force) angAccel += torque / mass;
-			else if (mode == ForceMode.Acceleration) angAccel += torque;
-			else if (mode == ForceMode.Impulse) angularVelocity += torque / mass;
-			else angularVelocity += torque;
+			angAccel += torque / mass;
 		}
 
 		public void Sleep()
