@@ -291,7 +291,7 @@ public static class GameScenes
 			"diamondMemPriceDesc", memDesc, "shopWindow", shop.gameObject, "diamondWindow", vip.gameObject, "diamondCoinsWindow", diamondCoins.gameObject);
 		Set(ads, "characterObjs", row, "noAdsButton", noAds, "returnRewardWindow", returnReward.gameObject, "diamondWindow", vip.gameObject);
 		Set(social, "instaCharacter", items[(int)CharacterType.OWEN], "sharesCharacter", items[(int)CharacterType.RAPTOR], "instaMenu", insta.gameObject,
-			"sharesMenu", shares.gameObject);
+			"sharesMenu", shares.gameObject, "urlDiscord", "https://chat.example/studio", "urlReddit", "https://forum.example/r/studio");
 		Wake();
 	}
 

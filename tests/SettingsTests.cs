@@ -23,6 +23,8 @@ public class SettingsTests : GameTest
 		Assert.Equal(1, GameData.lowQualityMode);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.Null(GameObject.Find("SoundOnButton"));
+		Assert.Equal("GRAPHICS: LOW", TextOf("GraphicsLowButtonText"));
+		Assert.Null(GameObject.Find("GraphicsHighButton"));
 		Run("click SoundOffButton");
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.Equal(0, GameData.soundOff);

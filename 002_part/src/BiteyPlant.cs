@@ -30,7 +30,7 @@ public class BiteyPlant : ShakeObstacle {
             // speed.
             rotTrans.rotation = Quaternion.Slerp(rotTrans.rotation, Quaternion.LookRotation(playerVec), Mathf.Lerp(0f, 8f, Mathf.InverseLerp(5f, 1f, playerDist)) * Time.deltaTime);
 
-            // Bites at most once per attackPeriod, and only while the game state is normal.
+            // Bites at most once per attackPeriod, and only while the game state is PLAYING.
             if (playerDist < 2f && Time.time >= nextAttackTime && GameData.gameState == GameState.PLAYING) {
                 animator.SetTrigger("Attack");
                 nextAttackTime = Time.time + attackPeriod;

@@ -207,7 +207,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 
 		var hopHeight = 0f;
 
-		// Cooldowns tick only in PLAY, so other non-paused states freeze attack and hop timers
+		// Cooldowns tick only in PLAYING, so other non-paused states freeze attack and hop timers
 		// while the enemy is still drawn.
 		if (primaryAttackCoolingDown && GameData.gameState == GameState.PLAYING)
 		{

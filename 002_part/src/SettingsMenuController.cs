@@ -61,6 +61,8 @@ public class SettingsMenuController : MonoBehaviour
             soundOnButton.SetActive(true);
             soundOffButton.SetActive(false);
         }
+        graphicsHighButton.SetActive(GameData.lowQualityMode == 0);
+        graphicsLowButton.SetActive(GameData.lowQualityMode == 1);
         if (GameServiceManager.Instance.IsConnected())
         {
             signOutButton.SetActive(true);
