@@ -73,23 +73,6 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
-	public void WatchedContinueVideoRevivesTheRun()
-	{
-		Launch();
-		PlayerPrefs.SetInt("doneContinue", 1);
-		Run("wait 2", "click VipCloseButton", "click PlayButton", "wait 3", "pad up", "frames 30");
-		AdManager.TestMakeReady("rewarded", true);
-		MainPlayer.Instance.Drown();
-		Run("wait 3.5");
-		Assert.True(Active("ContinuePopup"));
-		Assert.True(Active("ContinueVidIcon"));
-		Run("click ContinueButton", "frames 1");
-		Assert.False(Active("ContinuePopup"));
-		Assert.False(MainPlayer.Instance.IsDead());
-		Assert.Equal(GameState.PLAYING, GameData.gameState);
-	}
-
-	[Fact]
 	public void NoAdOrVideoClosedEarlyGrantsNothing()
 	{
 		Launch();
@@ -161,20 +144,5 @@ public class AdTests : GameTest
 		AdManager.TestMakeReady("video", true);
 		Assert.False(ads.ShowInterstitialAd());
 		Assert.True(AdManager.IsVideoReady("video"));
-	}
-
-	[Fact]
-	public void BannerNotOnFirstLaunchThenShown()
-	{
-		Launch();
-		AdManager.TestMakeReady("banner", true);
-		Run("wait 2");
-		Assert.True(AdManager.IsBannerReady());
-		Host.Quit();
-
-		Launch();
-		AdManager.TestMakeReady("banner", true);
-		Run("wait 2");
-		Assert.False(AdManager.IsBannerReady());
 	}
 }

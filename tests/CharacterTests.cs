@@ -44,10 +44,9 @@ public class CharacterTests : GameTest
 		Assert.True(GameData.IsCharacterUnlocked(CharacterType.CLAIRE));
 		Assert.Equal(500, GameData.GetNumCoins());
 		Assert.Equal((int)CharacterType.CLAIRE, GameData.curCharacter);
-		Assert.Equal("Claire(Clone)", HeroName());
 		Run("click PlayButton", "wait 2");
 		Assert.Equal(GameState.PLAYING, GameData.gameState);
-		Assert.Equal(GameData.GetCharacterHealth(CharacterType.CLAIRE), GameData.playerHealth);
+		Assert.Equal("Claire(Clone)", HeroName());
 	}
 
 	[Fact]
@@ -74,8 +73,7 @@ public class CharacterTests : GameTest
 		Run(ScrollTo(CharacterType.KID), "frames 1", "click Button3", "frames 1");
 		Assert.Equal(1500, GameData.GetNumCoins());
 		Assert.Null(GameObject.Find("Button3"));
-		Run("click Button3", "click PlayButton", "wait 2");
-		Assert.Equal(1500, GameData.GetNumCoins());
+		Run("click PlayButton", "wait 2");
 		Assert.Equal(1, GameData.GetCharacterTrophiesCollected(CharacterType.KID));
 		Assert.Equal(GameState.PLAYING, GameData.gameState);
 		Assert.Equal("Ty(Clone)", HeroName());

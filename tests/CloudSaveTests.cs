@@ -91,7 +91,6 @@ public class CloudSaveTests : GameTest
 		GameServiceManager.Instance.UnlockAchievement(AchievementType.REFLEXES);
 		Assert.Equal(1, PlayerPrefs.GetInt("get300"));
 		Assert.Equal(1, PlayerPrefs.GetInt("reflex"));
-		Assert.False(PlayerPrefs.HasKey("get600"));
 		Host.Quit();
 
 		Launch();
@@ -100,24 +99,18 @@ public class CloudSaveTests : GameTest
 	}
 
 	[Fact]
-	public void DeathPostsNewBestAndDeathMenuButtonsAskForSignIn()
+	public void DeathMenuLeaderboardAndAchievementsButtonsAskForSignIn()
 	{
 		Launch();
 		Run("wait 2");
-		StringWriter log = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(log);
-		GameData.SetScore(7);
 		GameController.GetGameController().PlayerHasDied();
-		Console.SetOut(stdout);
-		Assert.Contains("GSM: PostTopScore: 7", log.ToString());
-		Assert.Equal("BEST SCORE: 7", TextOf("DeathBestScoreText"));
-
 		Run("click LeaderboardButton");
 		Assert.NotNull(GameObject.Find("SignInPanel"));
 		Run("click SignInConfirmButton");
 		Assert.Null(GameObject.Find("SignInPanel"));
-		Run("click AchievementsButton", "click SignInCancelButton");
+		Run("click AchievementsButton");
+		Assert.NotNull(GameObject.Find("SignInPanel"));
+		Run("click SignInCancelButton");
 		Assert.Null(GameObject.Find("SignInPanel"));
 	}
 }

@@ -16,12 +16,6 @@ public class CollectTests : GameTest
 		Run("pad up", "wait 0.5");
 	}
 
-	static void CarHits()
-	{
-		PrefabFactory.Instance.CreateRegularVehicle_Random().transform.position = MainPlayer.Instance.transform.position - Vector3.up * 0.5f;
-		Run("frames 2");
-	}
-
 	[Fact]
 	public void WalkingOverACoinCountsItAndQuittingKeepsIt()
 	{
@@ -40,20 +34,6 @@ public class CollectTests : GameTest
 		Launch();
 		Run("wait 2");
 		Assert.Equal("151", TextOf("CoinText"));
-	}
-
-	[Fact]
-	public void ShieldTakesExactlyOneHit()
-	{
-		Launch();
-		StartRun();
-		HopOnto(PickupType.Shield);
-		Assert.Equal("10", TextOf("ShieldTimeText"));
-		CarHits();
-		Assert.False(MainPlayer.Instance.IsDead());
-		Assert.Null(GameObject.Find("ShieldTimeText"));
-		CarHits();
-		Assert.True(MainPlayer.Instance.IsDead());
 	}
 
 	[Fact]

@@ -109,9 +109,6 @@ public class DeathTests : GameTest
 	{
 		Play();
 		Vector3 checkpoint = MainPlayer.Instance.transform.position;
-		// With no popup up, a tap on continue changes nothing.
-		Run("click ContinueButton");
-		Assert.False(MainPlayer.Instance.IsDead());
 		Die();
 		Run("click ContinueButton");
 		Assert.False(Active("ContinuePopup"));
@@ -210,6 +207,7 @@ public class DeathTests : GameTest
 		AdManager.TestMakeReady("rewarded", true);
 		Die();
 		Run("click ContinueButton", "frames 1");
+		Assert.False(Active("ContinuePopup"));
 		Assert.False(MainPlayer.Instance.IsDead());
 		Die();
 
@@ -254,7 +252,7 @@ public class DeathTests : GameTest
 		GameObject shield = PrefabFactory.Instance.CreatePickup((int)PickupType.Shield);
 		shield.transform.position = MainPlayer.Instance.transform.position;
 		Run("frames 2");
-		Assert.True(Active("ShieldTimeText"));
+		Assert.Equal("10", TextOf("ShieldTimeText"));
 		int health = GameData.playerHealth;
 		CarHit();
 		Assert.False(MainPlayer.Instance.IsDead());

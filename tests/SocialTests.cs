@@ -54,19 +54,14 @@ public class SocialTests : GameTest
 		Run("pause", "resume", "pause", "resume");
 		Assert.Equal(1, GameData.GetCharacterTrophiesCollected(CharacterType.OWEN));
 		Assert.False(window.activeSelf);
+		// Coming back from rating us gives the same prize again.
+		Run("click SettingsButton", "click RateUsButton", "resume");
+		Assert.Equal(1, PlayerPrefs.GetInt("DidRateUs"));
+		Assert.Equal(2, GameData.GetCharacterTrophiesCollected(CharacterType.OWEN));
 		Host.Quit();
 
 		Launch();
 		Run("wait 1");
-		Assert.True(GameData.IsCharacterUnlocked(CharacterType.OWEN));
-	}
-
-	[Fact]
-	public void RateUsThenComingBackUnlocksOwen()
-	{
-		Launch();
-		Run("wait 2", "click SettingsButton", "click RateUsButton", "resume");
-		Assert.Equal(1, PlayerPrefs.GetInt("DidRateUs"));
 		Assert.True(GameData.IsCharacterUnlocked(CharacterType.OWEN));
 	}
 

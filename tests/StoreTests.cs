@@ -56,7 +56,9 @@ public class StoreTests : GameTest
 	public void ApprovedNoAdsStopsTheBannerAndIsSaved()
 	{
 		Launch();
+		Tapdaq.AdManager.TestMakeReady("banner", true);
 		Run("wait 2");
+		Assert.True(Tapdaq.AdManager.IsBannerReady());
 		Host.Quit();
 		Launch();
 		Tapdaq.AdManager.TestMakeReady("banner", true);
