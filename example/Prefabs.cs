@@ -77,7 +77,7 @@ public static class Prefabs
 		f.walker = w.gameObject;
 		Dilophosaurus d = Foe<Dilophosaurus>("Dilophosaurus", 4);
 		d.mouthTransform = Kid(d.gameObject, "Mouth", new Vector3(0, 0.6f, 0.5f)).transform;
-		d.spitProjectile = spit;
+		d.spitProjectile = spit.gameObject;
 		f.dilophosaurus = d.gameObject;
 		f.meleeRed = Foe<Melee>("MeleeRed", 1.5f).gameObject;
 		f.meleeHeavy = Set(Foe<Melee>("MeleeHeavy", 1.5f), "health", 4).gameObject;

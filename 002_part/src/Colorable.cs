@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class Colorable : MonoBehaviour {
 
-	public Renderer[] coloredParts = new Renderer[0];
+    public Renderer[] coloredParts = new Renderer[0];
 
-	public virtual void Color(Material material) {
-		for (int i = 0; i < coloredParts.Length; i++) {
-			coloredParts[i].material = material;
-		}
-	}
+    public virtual void Color(Material material) {
+        for (int i = 0; i < coloredParts.Length; i++) {
+            coloredParts[i].material = material;
+        }
+    }
 }

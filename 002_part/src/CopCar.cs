@@ -5,24 +5,24 @@ using UnityEngine;
 /// </summary>
 public class CopCar : TCDCar
 {
-	public static CopCar Create(Slice slice, float speed)
-	{
-		CopCar car = PrefabFactory.Instance.CreateCopCar().GetComponent<CopCar>();
-		car.speed = speed;
-		car.transform.position += Vector3.up * slice.SurfaceHeight() + Vector3.forward * slice.Index();
-		return car;
-	}
+    public static CopCar Create(Slice slice, float speed)
+    {
+        CopCar car = PrefabFactory.Instance.CreateCopCar().GetComponent<CopCar>();
+        car.speed = speed;
+        car.transform.position += Vector3.up * slice.SurfaceHeight() + Vector3.forward * slice.Index();
+        return car;
+    }
 
-	protected override void Update()
-	{
-		if (GameData.gameState == GameState.PAUSED)
-		{
-			return;
-		}
-		transform.position += Vector3.right * speed * Time.deltaTime;
-		if (speed > 0 ? transform.position.x > 15 : transform.position.x < -5)
-		{
-			Destroy(gameObject);
-		}
-	}
+    protected override void Update()
+    {
+        if (GameData.gameState == GameState.PAUSED)
+        {
+            return;
+        }
+        transform.position += Vector3.right * speed * Time.deltaTime;
+        if (speed > 0 ? transform.position.x > 15 : transform.position.x < -5)
+        {
+            Destroy(gameObject);
+        }
+    }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 public class Dilophosaurus : Melee {
 
 	public Transform mouthTransform;
-	public EnemyProjectile spitProjectile;
+	public GameObject spitProjectile;
 	public AudioClip spitAudio;
 
 	public static Dilophosaurus Create(Slice slice, int x) {
@@ -15,7 +15,8 @@ public class Dilophosaurus : Melee {
 	}
 
 	protected override void Strike() {
-		EnemyProjectile spit = (EnemyProjectile)Instantiate(spitProjectile);
+		GameObject spitObject = Instantiate(spitProjectile) as GameObject;
+		EnemyProjectile spit = spitObject.GetComponent<EnemyProjectile>();
 		spit.Init(mouthTransform.position, transform.forward, this);
 		if (spitAudio != null) {
 			GetComponent<AudioSource>().PlayOneShot(spitAudio);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,21 +35,42 @@ public class Slice : MonoBehaviour
 	List<Enemy> enemies = new List<Enemy>();
 	List<GameObject> owned = new List<GameObject>();
 
-	public int Index() { return index; }
+	public int Index()
+	{
+		return index;
+	}
 
-	public float SurfaceHeight() { return transform.position.y + surfaceHeight; }
+	public float SurfaceHeight()
+	{
+		return transform.position.y + surfaceHeight;
+	}
 
-	public bool[] Traversability() { return traversability; }
+	public bool[] Traversability()
+	{
+		return traversability;
+	}
 
-	public bool WalkableAt(int x) { return x >= 0 && x < walkability.Length && walkability[x]; }
+	public bool WalkableAt(int x)
+	{
+		return x >= 0 && x < walkability.Length && walkability[x];
+	}
 
-	public bool DeathAt(int x) { return x >= 0 && x < death.Length && death[x]; }
+	public bool DeathAt(int x)
+	{
+		return x >= 0 && x < death.Length && death[x];
+	}
 
-	public bool DangerAt(int x) { return x >= 0 && x < danger.Length && danger[x]; }
+	public bool DangerAt(int x)
+	{
+		return x >= 0 && x < danger.Length && danger[x];
+	}
 
 	public void SetWalkability(int x, bool walkable)
 	{
-		if (x >= 0 && x < walkability.Length) walkability[x] = walkable;
+		if (x >= 0 && x < walkability.Length)
+		{
+			walkability[x] = walkable;
+		}
 	}
 
 	/// <summary>
@@ -58,50 +78,90 @@ public class Slice : MonoBehaviour
 	/// </summary>
 	public virtual bool Claim(int x)
 	{
-		if (!WalkableAt(x) || claims[x]) return false;
+		if (!WalkableAt(x) || claims[x])
+		{
+			return false;
+		}
 		claims[x] = true;
 		return true;
 	}
 
 	public virtual void Unclaim(int x)
 	{
-		if (x >= 0 && x < claims.Length) claims[x] = false;
+		if (x >= 0 && x < claims.Length)
+		{
+			claims[x] = false;
+		}
 	}
 
-	public virtual bool PlayerCanProgress() { return true; }
+	public virtual bool PlayerCanProgress()
+	{
+		return true;
+	}
 
-	public virtual Floater FloaterAt(float x, float time) { return null; }
+	public virtual Floater FloaterAt(float x, float time)
+	{
+		return null;
+	}
 
-	public virtual Vector3 Force() { return Vector3.zero; }
+	public virtual Vector3 Force()
+	{
+		return Vector3.zero;
+	}
 
 	// Footstep marks: nothing is drawn here.
-	public void Step(Vector3 position, Quaternion rotation) { }
+	public void Step(Vector3 position, Quaternion rotation)
+	{
+	}
 
-	public void AddEnemy(Enemy e) { enemies.Add(e); }
+	public void AddEnemy(Enemy e)
+	{
+		enemies.Add(e);
+	}
 
-	public void RemoveEnemy(Enemy e) { enemies.Remove(e); }
+	public void RemoveEnemy(Enemy e)
+	{
+		enemies.Remove(e);
+	}
 
-	public void AddOwnedObject(GameObject go) { owned.Add(go); }
+	public void AddOwnedObject(GameObject go)
+	{
+		owned.Add(go);
+	}
 
 	public Enemy AddZombie(int x)
 	{
 		return WalkableAt(x) && !claims[x] ? Melee.CreateRed(this, x) : null;
 	}
 
-	public void DisallowBacktracking() { backtrack = false; }
+	public void DisallowBacktracking()
+	{
+		backtrack = false;
+	}
 
-	public bool AllowBacktrack() { return backtrack; }
+	public bool AllowBacktrack()
+	{
+		return backtrack;
+	}
 
-	public void CleanUp() { Destroy(gameObject, deferDeletionBy); }
+	public void CleanUp()
+	{
+		Destroy(gameObject, deferDeletionBy);
+	}
 
 	/// <summary>
 	/// On even rows the parts take the alternate materials, the last one repeating.
 	/// </summary>
 	public virtual void Color()
 	{
-		if (index % 2 != 0 || alternateMaterials.Length == 0) return;
+		if (index % 2 != 0 || alternateMaterials.Length == 0)
+		{
+			return;
+		}
 		for (int i = 0; i < alternateMaterialParts.Length; i++)
+		{
 			alternateMaterialParts[i].GetComponent<Renderer>().material = alternateMaterials[Mathf.Min(i, alternateMaterials.Length - 1)];
+		}
 	}
 
 	/// <summary>
@@ -111,7 +171,10 @@ public class Slice : MonoBehaviour
 	{
 		bool start = fall == Vector3.zero;
 		fall = verticalOnly ? Vector3.down : Vector3.down + Vector3.back;
-		if (start) StartCoroutine(Falling());
+		if (start)
+		{
+			StartCoroutine(Falling());
+		}
 	}
 
 	IEnumerator Falling()
@@ -128,7 +191,10 @@ public class Slice : MonoBehaviour
 	/// <summary>
 	/// The row follows MapGenerator.raiseOffset until it eases back to zero.
 	/// </summary>
-	public void Raise() { StartCoroutine(Raising(transform.position)); }
+	public void Raise()
+	{
+		StartCoroutine(Raising(transform.position));
+	}
 
 	IEnumerator Raising(Vector3 home)
 	{
@@ -140,12 +206,26 @@ public class Slice : MonoBehaviour
 		transform.position = home;
 	}
 
-	protected virtual void Update() { }
+	protected virtual void Update()
+	{
+	}
 
 	protected virtual void OnDestroy()
 	{
-		foreach (Enemy e in enemies) if (e != null) Destroy(e.gameObject);
-		foreach (GameObject go in owned) if (go != null) Destroy(go);
+		foreach (Enemy e in enemies)
+		{
+			if (e != null)
+			{
+				Destroy(e.gameObject);
+			}
+		}
+		foreach (GameObject go in owned)
+		{
+			if (go != null)
+			{
+				Destroy(go);
+			}
+		}
 	}
 
 	// ---- traversability: the lanes a path reaches, carried from row to row ----
@@ -157,15 +237,32 @@ public class Slice : MonoBehaviour
 	/// </summary>
 	protected void SetTraversability(bool[] previousTraversability)
 	{
-		int lane = pick(i => open(i) && i < previousTraversability.Length && previousTraversability[i]);
-		if (lane < 0) lane = pick(open);
-		for (int i = 0; i < traversability.Length; i++) traversability[i] = i == lane;
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = open(i) && i < previousTraversability.Length && previousTraversability[i];
+		}
+		int lane = pick(good);
+		if (lane < 0)
+		{
+			for (int i = 0; i < good.Length; i++)
+			{
+				good[i] = open(i);
+			}
+			lane = pick(good);
+		}
+		for (int i = 0; i < traversability.Length; i++)
+		{
+			traversability[i] = i == lane;
+		}
 	}
 
 	protected void CopyTraversability(bool[] previousTraversability)
 	{
 		for (int i = 0; i < traversability.Length && i < previousTraversability.Length; i++)
+		{
 			traversability[i] = previousTraversability[i];
+		}
 	}
 
 	/// <summary>
@@ -177,48 +274,121 @@ public class Slice : MonoBehaviour
 		bool[] reached = new bool[traversability.Length];
 		for (int i = 0; i < reached.Length; i++)
 		{
-			if (!traversability[i] || !open(i) || reached[i]) continue;
-			int a = i, b = i;
-			while (a > 0 && open(a - 1)) a--;
-			while (b < reached.Length - 1 && open(b + 1)) b++;
-			for (int j = a; j <= b; j++) reached[j] = true;
+			if (!traversability[i] || !open(i) || reached[i])
+			{
+				continue;
+			}
+			int a = i;
+			int b = i;
+			while (a > 0 && open(a - 1))
+			{
+				a--;
+			}
+			while (b < reached.Length - 1 && open(b + 1))
+			{
+				b++;
+			}
+			for (int j = a; j <= b; j++)
+			{
+				reached[j] = true;
+			}
 		}
 		reached.CopyTo(traversability, 0);
 	}
 
 	protected void SetFullyTraversable()
 	{
-		for (int i = 0; i < traversability.Length; i++) traversability[i] = true;
+		for (int i = 0; i < traversability.Length; i++)
+		{
+			traversability[i] = true;
+		}
 	}
 
-	bool open(int x) { return walkability[x] && !death[x]; }
+	bool open(int x)
+	{
+		return walkability[x] && !death[x];
+	}
 
-	bool free(int x) { return open(x) && !claims[x]; }
+	bool free(int x)
+	{
+		return open(x) && !claims[x];
+	}
 
 	// ---- free cells and spans: open, unclaimed, and off the path unless asked ----
 
-	int pick(Predicate<int> ok)
+	// One of the good lanes at random, or -1 when there is none.
+	int pick(bool[] good)
 	{
 		List<int> found = new List<int>();
-		for (int i = 0; i < walkability.Length; i++) if (ok(i)) found.Add(i);
-		return found.Count == 0 ? -1 : found[UnityEngine.Random.Range(0, found.Count)];
+		for (int i = 0; i < good.Length; i++)
+		{
+			if (good[i])
+			{
+				found.Add(i);
+			}
+		}
+		if (found.Count == 0)
+		{
+			return -1;
+		}
+		return found[UnityEngine.Random.Range(0, found.Count)];
 	}
 
-	protected int GetFreeIndex(bool onPath) { return pick(i => free(i) && (onPath || !traversability[i])); }
+	protected int GetFreeIndex(bool onPath)
+	{
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = free(i) && (onPath || !traversability[i]);
+		}
+		return pick(good);
+	}
 
-	protected int GetTraversableIndex(bool unclaimed) { return pick(i => open(i) && traversability[i] && !(unclaimed && claims[i])); }
+	protected int GetTraversableIndex(bool unclaimed)
+	{
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = open(i) && traversability[i] && !(unclaimed && claims[i]);
+		}
+		return pick(good);
+	}
 
-	protected IndexSpan GetFreeIndexSpan(int width) { return span(width, i => free(i) && !traversability[i], false); }
+	protected IndexSpan GetFreeIndexSpan(int width)
+	{
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = free(i) && !traversability[i];
+		}
+		return span(width, good, false);
+	}
 
-	protected IndexSpan GetTraversableIndexSpan(int width) { return span(width, i => free(i) && traversability[i], false); }
+	protected IndexSpan GetTraversableIndexSpan(int width)
+	{
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = free(i) && traversability[i];
+		}
+		return span(width, good, false);
+	}
 
-	protected IndexSpan GetPartiallyTraversableIndexSpan(int width) { return span(width, free, true); }
+	protected IndexSpan GetPartiallyTraversableIndexSpan(int width)
+	{
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = free(i);
+		}
+		return span(width, good, true);
+	}
 
 	/// <summary>
 	/// A random run of width good cells; if there is none, the widest shorter run; startIndex -1
 	/// when no cell is good. With needPath the run must touch the path.
 	/// </summary>
-	IndexSpan span(int width, Predicate<int> ok, bool needPath)
+	IndexSpan span(int width, bool[] good, bool needPath)
 	{
 		List<IndexSpan> found = new List<IndexSpan>();
 		IndexSpan best = new IndexSpan { startIndex = -1 };
@@ -226,13 +396,33 @@ public class Slice : MonoBehaviour
 		{
 			int w = 0;
 			bool path = false;
-			while (w < width && s + w < walkability.Length && ok(s + w)) path |= traversability[s + w++];
-			if (w == 0 || (needPath && !path)) continue;
+			while (w < width && s + w < walkability.Length && good[s + w])
+			{
+				if (traversability[s + w])
+				{
+					path = true;
+				}
+				w++;
+			}
+			if (w == 0 || (needPath && !path))
+			{
+				continue;
+			}
 			IndexSpan run = new IndexSpan { startIndex = s, width = w };
-			if (w == width) found.Add(run);
-			else if (w > best.width) best = run;
+			if (w == width)
+			{
+				found.Add(run);
+			}
+			else if (w > best.width)
+			{
+				best = run;
+			}
 		}
-		return found.Count > 0 ? found[UnityEngine.Random.Range(0, found.Count)] : best;
+		if (found.Count > 0)
+		{
+			return found[UnityEngine.Random.Range(0, found.Count)];
+		}
+		return best;
 	}
 
 	// ---- placing the row prefab's placeholders ----
@@ -253,21 +443,43 @@ public class Slice : MonoBehaviour
 	// Fake rows lie over the next zone's lanes: their scenery does not collide.
 	void fake(GameObject go)
 	{
-		foreach (Collider c in go.GetComponentsInChildren<Collider>()) c.enabled = false;
+		foreach (Collider c in go.GetComponentsInChildren<Collider>())
+		{
+			c.enabled = false;
+		}
 	}
 
-	static GameObject any(GameObject[] prefabs) { return Instantiate(prefabs[UnityEngine.Random.Range(0, prefabs.Length)]); }
+	static GameObject any(GameObject[] prefabs)
+	{
+		return Instantiate(prefabs[UnityEngine.Random.Range(0, prefabs.Length)]);
+	}
 
 	protected GameObject createSpecialObstacle(int x, int type, int rotation, bool flip = false, bool keepWalkable = true)
 	{
-		if (!keepWalkable) SetWalkability(x, false);
+		if (!keepWalkable)
+		{
+			SetWalkability(x, false);
+		}
 		return put(Instantiate(specialObstacles[type]), x, 0, rotation, flip ? -1 : 1);
 	}
 
 	protected void createObstacle(int x, int type = -1, int rotation = -1, int mirror = 1)
 	{
 		SetWalkability(x, false);
-		put(type < 0 ? any(obstacles) : Instantiate(obstacles[type]), x, 0, rotation < 0 ? UnityEngine.Random.Range(0, 4) : rotation, mirror);
+		GameObject go;
+		if (type < 0)
+		{
+			go = any(obstacles);
+		}
+		else
+		{
+			go = Instantiate(obstacles[type]);
+		}
+		if (rotation < 0)
+		{
+			rotation = UnityEngine.Random.Range(0, 4);
+		}
+		put(go, x, 0, rotation, mirror);
 	}
 
 	protected void createFenceObstacle(int x, int type, int rotation)
@@ -284,8 +496,16 @@ public class Slice : MonoBehaviour
 	{
 		for (int n = 0; n < count; n++)
 		{
-			int x = pick(i => free(i) && !traversability[i] && (!avoidEdges || (i > 0 && i < walkability.Length - 1)));
-			if (x < 0) break;
+			bool[] good = new bool[walkability.Length];
+			for (int i = 0; i < good.Length; i++)
+			{
+				good[i] = free(i) && !traversability[i] && (!avoidEdges || (i > 0 && i < walkability.Length - 1));
+			}
+			int x = pick(good);
+			if (x < 0)
+			{
+				break;
+			}
 			createObstacle(x, -1, turn ? -1 : 0);
 		}
 		AddCoins();
@@ -294,7 +514,12 @@ public class Slice : MonoBehaviour
 	protected void makeFakeInterior(int count, bool avoidEdges, bool turn, int offset)
 	{
 		for (int n = 0; n < count; n++)
-			fake(put(any(obstacles), UnityEngine.Random.Range(avoidEdges ? 1 : 0, walkability.Length - (avoidEdges ? 1 : 0)), offset, turn ? UnityEngine.Random.Range(0, 4) : 0, 1));
+		{
+			GameObject go = any(obstacles);
+			int x = UnityEngine.Random.Range(avoidEdges ? 1 : 0, walkability.Length - (avoidEdges ? 1 : 0));
+			int rotation = turn ? UnityEngine.Random.Range(0, 4) : 0;
+			fake(put(go, x, offset, rotation, 1));
+		}
 	}
 
 	/// <summary>
@@ -303,7 +528,10 @@ public class Slice : MonoBehaviour
 	/// </summary>
 	protected void makeExterior(bool city, bool left, bool right, bool deep = false)
 	{
-		for (int d = 1; d <= (deep ? 2 : 1); d++) exterior(city, left, right, 0, d);
+		for (int d = 1; d <= (deep ? 2 : 1); d++)
+		{
+			exterior(city, left, right, 0, d);
+		}
 	}
 
 	protected void makeFakeExterior(bool city, bool left, bool right, int offset)
@@ -313,8 +541,14 @@ public class Slice : MonoBehaviour
 
 	void exterior(bool city, bool left, bool right, int dz, int d)
 	{
-		if (left) put(any(exteriorObstacles), -d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
-		if (right) put(any(exteriorObstacles), walkability.Length - 1 + d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
+		if (left)
+		{
+			put(any(exteriorObstacles), -d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
+		}
+		if (right)
+		{
+			put(any(exteriorObstacles), walkability.Length - 1 + d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
+		}
 	}
 
 	/// <summary>
@@ -323,8 +557,14 @@ public class Slice : MonoBehaviour
 	protected void makeFencing(FencingType type, bool city = false, GameObject prefab = null, bool left = true, bool right = true)
 	{
 		GameObject f = prefab != null ? prefab : fencing;
-		if (left) put(Instantiate(f), -0.5f, 0, 0, 1);
-		if (right) put(Instantiate(f), walkability.Length - 0.5f, 0, 2, 1);
+		if (left)
+		{
+			put(Instantiate(f), -0.5f, 0, 0, 1);
+		}
+		if (right)
+		{
+			put(Instantiate(f), walkability.Length - 0.5f, 0, 2, 1);
+		}
 	}
 
 	/// <summary>
@@ -332,7 +572,15 @@ public class Slice : MonoBehaviour
 	/// </summary>
 	protected void AddCoins()
 	{
-		int x = pick(i => free(i) && traversability[i]);
-		if (x >= 0 && UnityEngine.Random.Range(0, 4) == 0) put(Pickup.CreateRandom().gameObject, x, 0, 0, 1);
+		bool[] good = new bool[walkability.Length];
+		for (int i = 0; i < good.Length; i++)
+		{
+			good[i] = free(i) && traversability[i];
+		}
+		int x = pick(good);
+		if (x >= 0 && UnityEngine.Random.Range(0, 4) == 0)
+		{
+			put(Pickup.CreateRandom().gameObject, x, 0, 0, 1);
+		}
 	}
 }
