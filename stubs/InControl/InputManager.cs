@@ -74,7 +74,7 @@ namespace InControl
 			Host.OnFrameStart += Update;
 		}
 
-		public static void Update()
+		static void Update()
 		{
 			ActiveDevice.Step();
 		}

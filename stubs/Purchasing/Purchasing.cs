@@ -6,14 +6,13 @@ namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable, NonConsumable, Subscription }
 	public enum PurchaseProcessingResult { Complete }
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason { }
 	public enum PurchaseFailureReason { PaymentDeclined }
 	public enum Result { True, False }
 
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
 	}

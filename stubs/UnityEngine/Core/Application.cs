@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application, SceneManager and Resources.
+// Stand-in for the Unity engine's Application and Resources, and the SceneManagement namespace the game imports.
 using System;
 using System.IO;
 
@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -38,8 +38,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public static class SceneManager
+	internal class Placeholder
 	{
-		public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
 	}
 }

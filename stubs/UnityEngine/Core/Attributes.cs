@@ -15,8 +15,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-	public class FormerlySerializedAsAttribute : Attribute
+	internal class Placeholder
 	{
-		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }

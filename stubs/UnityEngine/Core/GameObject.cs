@@ -15,11 +15,8 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public Transform transform => tr;
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (tr.par == null || tr.par.go.activeInHierarchy);
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -28,11 +25,6 @@ namespace UnityEngine
 			tr.go = this;
 			comps.Add(tr);
 			Host.objects.Add(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components) AddComponent(t);
 		}
 
 		public static GameObject Find(string name)
@@ -68,12 +60,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-		public Component GetComponent(Type t)
-		{
-			foreach (var c in comps) if (t.IsInstanceOfType(c)) return c;
-			return null;
-		}
 
 		public T GetComponent<T>()
 		{
@@ -179,8 +165,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 

@@ -1,18 +1,14 @@
 // Stand-in for the Unity engine's Time: a fixed step of 1/60 s a frame.
-using System.Diagnostics;
-
 namespace UnityEngine
 {
 	public static class Time
 	{
 		internal static double t;
-		static readonly Stopwatch clock = Stopwatch.StartNew();
 
 		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
 		public static float time => (float)t;
 		public static float fixedDeltaTime => 1f / 60f;
 		public static float deltaTime => fixedDeltaTime * timeScale;
-		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 	}
 }

@@ -14,25 +14,16 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 position { get { return par == null ? lp : par.TransformPoint(lp); } set { lp = par == null ? value : par.InverseTransformPoint(value); } }
 		public Quaternion rotation { get { return par == null ? lr : par.rotation * lr; } set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 		public Transform parent { get { return par; } set { SetParent(value, true); } }
 		public Transform root => par == null ? this : par.root;
-		public int childCount => kids.Count;
 
 		public Transform GetChild(int index) => kids[index];
-
-		public Transform Find(string n)
-		{
-			foreach (var k in kids) if (k.name == n) return k;
-			return null;
-		}
 
 		public IEnumerator GetEnumerator()
 		{
@@ -86,8 +77,6 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-		public void Translate(Vector3 v) => position += TransformDirection(v);
-
 		public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
 
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
@@ -109,12 +98,6 @@ namespace UnityEngine
 		public enum Axis { Horizontal, Vertical }
 
 		public Vector2 sizeDelta;
-
-		public Vector2 anchoredPosition
-		{
-			get { return new Vector2(lp.x, lp.y); }
-			set { lp = new Vector3(value.x, value.y, lp.z); }
-		}
 
 		public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
 

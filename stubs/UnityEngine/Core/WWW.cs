@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW: runs in the background; file:// reads the file, a loopback host is fetched, others are unreachable.
+// Stand-in for the Unity engine's WWW: runs in the background; file:// reads the file, http(s) is fetched (a few seconds at most).
 using System;
 using System.IO;
 using System.Net;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class WWW
 	{
-		static readonly HttpClient http = new HttpClient();
+		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 		volatile bool done;
 
 		public string text { get; private set; }
@@ -25,7 +25,6 @@ namespace UnityEngine
 				try
 				{
 					if (url.StartsWith("file://")) bytes = File.ReadAllBytes(new Uri(url).LocalPath);
-					else if (!new Uri(url).IsLoopback) throw new HttpRequestException("Cannot resolve destination host");
 					else
 					{
 						var r = await http.GetAsync(url);

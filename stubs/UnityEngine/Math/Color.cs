@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public static Color Lerp(Color x, Color y, float t)
 		{
@@ -29,8 +28,6 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
-
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
 
 		public static implicit operator Color32(Color c)
 		{

@@ -26,34 +26,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m12 = 2 * (y * z - w * x);
-				float ex, ey, ez;
-				if (Math.Abs(m12) < 0.99999f)
-				{
-					ex = (float)Math.Asin(-m12);
-					ey = (float)Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-					ez = (float)Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-				}
-				else
-				{
-					ex = m12 < 0 ? Mathf.PI / 2 : -Mathf.PI / 2;
-					ey = (float)Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
-					ez = 0;
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-		}
-
-		static float Wrap(float a)
-		{
-			a %= 360;
-			return a < 0 ? a + 360 : a;
-		}
-
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -147,8 +119,5 @@ namespace UnityEngine
 			Vector3 t = 2 * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 	}
 }

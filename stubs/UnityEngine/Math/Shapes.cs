@@ -13,7 +13,6 @@ namespace UnityEngine
 			extents = size * 0.5f;
 		}
 
-		public Vector3 size { get { return extents * 2; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 

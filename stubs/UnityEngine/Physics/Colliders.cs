@@ -45,38 +45,31 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 
 		internal override void LocalBox(out Vector3 c, out Vector3 half)
 		{
-			c = center;
+			c = Vector3.zero;
 			half = Vector3.one * radius;
 		}
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2;
-		public int direction = 1;
 
 		internal override void LocalBox(out Vector3 c, out Vector3 half)
 		{
-			c = center;
+			c = Vector3.zero;
 			half = Vector3.one * radius;
-			float h = Mathf.Max(radius, height * 0.5f);
-			if (direction == 0) half.x = h;
-			else if (direction == 1) half.y = h;
-			else half.z = h;
+			half.y = Mathf.Max(radius, height * 0.5f);
 		}
 	}
 
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 
 		internal override void LocalBox(out Vector3 c, out Vector3 half)
 		{

@@ -10,7 +10,7 @@ namespace UnityEngine
 		const int DefaultLayers = -5;
 		const float Inf = float.PositiveInfinity;
 
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public static Vector3 gravity { get; } = new Vector3(0, -9.81f, 0);
 
 		struct Body
 		{
@@ -23,7 +23,6 @@ namespace UnityEngine
 		{
 			public Collider a, b;
 			public bool trigger;
-			public Vector3 rel;
 
 			public bool Equals(Pair o) { return ReferenceEquals(a, o.a) && ReferenceEquals(b, o.b) || ReferenceEquals(a, o.b) && ReferenceEquals(b, o.a); }
 			public override int GetHashCode() { return RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b); }
@@ -54,7 +53,7 @@ namespace UnityEngine
 
 		static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
 
-		static bool Slab(float o, float d, float lo, float hi, int k, ref float t0, ref float t1, ref int axis)
+		static bool Slab(float o, float d, float lo, float hi, ref float t0, ref float t1)
 		{
 			if (Math.Abs(d) < 1e-12f)
 				return o >= lo && o <= hi;
@@ -65,16 +64,12 @@ namespace UnityEngine
 				a = b;
 				b = s;
 			}
-			if (a > t0)
-			{
-				t0 = a;
-				axis = k;
-			}
+			t0 = Math.Max(t0, a);
 			t1 = Math.Min(t1, b);
 			return t0 <= t1;
 		}
 
-		static List<RaycastHit> Cast(Vector3 o, Vector3 dir, Vector3 grow, float maxDistance, int mask)
+		static List<RaycastHit> Cast(Vector3 o, Vector3 dir, float maxDistance, int mask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			Vector3 d = dir.normalized;
@@ -82,17 +77,11 @@ namespace UnityEngine
 				return hits;
 			foreach (Body w in World())
 			{
-				Vector3 lo = w.lo - grow, hi = w.hi + grow;
 				float t0 = -Inf, t1 = maxDistance;
-				int axis = -1;
-				if (!Slab(o.x, d.x, lo.x, hi.x, 0, ref t0, ref t1, ref axis) || !Slab(o.y, d.y, lo.y, hi.y, 1, ref t0, ref t1, ref axis)
-					|| !Slab(o.z, d.z, lo.z, hi.z, 2, ref t0, ref t1, ref axis) || t0 < 0 || !Live(w.c) || (mask & 1 << w.c.gameObject.layer) == 0)
+				if (!Slab(o.x, d.x, w.lo.x, w.hi.x, ref t0, ref t1) || !Slab(o.y, d.y, w.lo.y, w.hi.y, ref t0, ref t1)
+					|| !Slab(o.z, d.z, w.lo.z, w.hi.z, ref t0, ref t1) || t0 < 0 || !Live(w.c) || (mask & 1 << w.c.gameObject.layer) == 0)
 					continue;
-				Vector3 n = Vector3.zero;
-				if (axis == 0) n.x = -Math.Sign(d.x);
-				else if (axis == 1) n.y = -Math.Sign(d.y);
-				else n.z = -Math.Sign(d.z);
-				hits.Add(new RaycastHit { point = Closest(w, o + d * t0), normal = n, distance = t0, collider = w.c });
+				hits.Add(new RaycastHit { point = Closest(w, o + d * t0), distance = t0, collider = w.c });
 			}
 			hits.Sort((p, q) => p.distance.CompareTo(q.distance));
 			return hits;
@@ -111,17 +100,17 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultLayers)
 		{
-			return Cast(origin, direction, Vector3.zero, maxDistance, layerMask).Count > 0;
+			return Cast(origin, direction, maxDistance, layerMask).Count > 0;
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultLayers)
 		{
-			return First(Cast(origin, direction, Vector3.zero, maxDistance, layerMask), out hitInfo);
+			return First(Cast(origin, direction, maxDistance, layerMask), out hitInfo);
 		}
 
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultLayers)
 		{
-			return Cast(origin, direction, Vector3.zero, maxDistance, layerMask).ToArray();
+			return Cast(origin, direction, maxDistance, layerMask).ToArray();
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultLayers)
@@ -132,18 +121,6 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultLayers)
 		{
 			return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-		}
-
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultLayers)
-		{
-			return First(Cast(origin, direction, Vector3.one * radius, maxDistance, layerMask), out hitInfo);
-		}
-
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultLayers)
-		{
-			Vector3 h = (point2 - point1) * 0.5f;
-			Vector3 grow = new Vector3(Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z)) + Vector3.one * radius;
-			return First(Cast(point1 + h, direction, grow, maxDistance, layerMask), out hitInfo);
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
@@ -165,8 +142,6 @@ namespace UnityEngine
 		}
 
 		static bool Moving(Rigidbody rb) { return (object)rb != null && !rb.isKinematic; }
-
-		static Vector3 Velocity(Rigidbody rb) { return (object)rb != null ? rb.velocity : Vector3.zero; }
 
 		public static void Simulate(float step)
 		{
@@ -191,7 +166,7 @@ namespace UnityEngine
 					bool trigger = a.c.isTrigger || b.c.isTrigger;
 					if (!trigger && !Moving(a.rb) && !Moving(b.rb) || a.lo.x >= b.hi.x || b.lo.x >= a.hi.x || a.lo.y >= b.hi.y || b.lo.y >= a.hi.y)
 						continue;
-					Pair p = new Pair { a = a.c, b = b.c, trigger = trigger, rel = Velocity(a.rb) - Velocity(b.rb) };
+					Pair p = new Pair { a = a.c, b = b.c, trigger = trigger };
 					if (!ignored.Contains(p))
 						now.Add(p);
 				}
@@ -219,8 +194,8 @@ namespace UnityEngine
 				}
 				else if (!stay)
 				{
-					Send(p.a, "OnCollisionEnter", new Collision { collider = p.b, relativeVelocity = p.rel });
-					Send(p.b, "OnCollisionEnter", new Collision { collider = p.a, relativeVelocity = -p.rel });
+					Send(p.a, "OnCollisionEnter", new Collision { collider = p.b });
+					Send(p.b, "OnCollisionEnter", new Collision { collider = p.a });
 				}
 			}
 		}

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Rigidbody (velocity and gravity, no collision response), ForceMode, Collision and RaycastHit.
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, VelocityChange }
 
 	public class Rigidbody : Component
 	{
@@ -11,13 +11,8 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public bool detectCollisions { get; set; } = true;
 		public float mass { get; set; } = 1;
-		public float drag { get; set; }
 		internal Vector3 accel, angAccel;
 		internal bool sleeping;
-
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
-		public void MovePosition(Vector3 p) { transform.position = p; }
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -25,8 +20,6 @@ namespace UnityEngine
 				return;
 			sleeping = false;
 			if (mode == ForceMode.Force) accel += force / mass;
-			else if (mode == ForceMode.Acceleration) accel += force;
-			else if (mode == ForceMode.Impulse) velocity += force / mass;
 			else velocity += force;
 		}
 
@@ -53,7 +46,7 @@ namespace UnityEngine
 				accel = angAccel = Vector3.zero;
 				return;
 			}
-			velocity = (velocity + (accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt) * Mathf.Max(0, 1 - drag * dt);
+			velocity += (accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
 			Vector3 w = angularVelocity + angAccel * dt;
 			angularVelocity = w.magnitude > 7 ? w.normalized * 7 : w;
 			accel = angAccel = Vector3.zero;
@@ -68,18 +61,13 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 }

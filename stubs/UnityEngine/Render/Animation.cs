@@ -5,8 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
 	public class AnimationEvent
 	{
 		public float time;
@@ -17,7 +15,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 		internal List<AnimationEvent> events = new List<AnimationEvent>();
 
 		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
@@ -31,7 +28,6 @@ namespace UnityEngine
 		public bool enabled;
 
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return time / length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -45,7 +41,6 @@ namespace UnityEngine
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { clip = clip, name = newName }); }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
 
@@ -68,8 +63,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
-
 		static void Tick()
 		{
 			foreach (Animation a in running.ToArray())
@@ -85,7 +78,6 @@ namespace UnityEngine
 				float from = s.time, to = from + Time.deltaTime * s.speed, len = s.length;
 				bool end = to >= len;
 				if (!end) s.time = to;
-				else if (s.clip.wrapMode == WrapMode.Loop) s.time = len > 0 ? to % len : 0;
 				else { s.enabled = false; s.time = 0; }
 				foreach (AnimationEvent e in s.clip.events.ToArray())
 					if (e.time >= from && (e.time < to || end && e.time <= len)) Fire(e);
@@ -109,7 +101,6 @@ namespace UnityEngine
 		Dictionary<string, bool> flags = new Dictionary<string, bool>();
 
 		public void SetTrigger(string name) { flags[name] = true; }
-		public bool GetBool(string name) { bool v; flags.TryGetValue(name, out v); return v; }
 
 		internal override void OnCloned() { flags = new Dictionary<string, bool>(flags); }
 	}

@@ -22,14 +22,13 @@ namespace UnityEngine
 		public float volume = 1;
 		public bool loop;
 		bool playing, paused;
-		float start, pausedAt;
+		float start;
 
 		public bool isPlaying { get { return playing && !paused && clip != null && (loop || Time.time - start < clip.length); } }
 
 		public void Play() { playing = true; paused = false; start = Time.time; }
 		public void Stop() { playing = paused = false; }
-		public void Pause() { if (isPlaying) { paused = true; pausedAt = Time.time; } }
-		public void UnPause() { if (paused) { paused = false; start += Time.time - pausedAt; } }
+		public void Pause() { if (isPlaying) paused = true; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
@@ -71,9 +70,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, Vector4> globals = new Dictionary<string, Vector4>();
 
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-		public static Vector4 GetGlobalVector(string name) { Vector4 v; globals.TryGetValue(name, out v); return v; }
 	}
 
 	public class Sprite : Object { }

@@ -28,15 +28,12 @@ namespace UnityEngine.EventSystems
 
 	public interface IEventSystemHandler { }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
 		public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
 
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{

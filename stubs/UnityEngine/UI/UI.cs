@@ -28,7 +28,7 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, ISubmitHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -41,7 +41,7 @@ namespace UnityEngine.UI
 		void Press() { if (IsActive() && interactable) onClick.Invoke(); }
 	}
 
-	public class ScrollRect : UIBehaviour, IScrollHandler
+	public class ScrollRect : UIBehaviour
 	{
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -71,7 +71,6 @@ namespace UnityEngine.UI
 		}
 
 		public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
-		public float verticalNormalizedPosition { get { return pos.y; } set { normalizedPosition = new Vector2(pos.x, value); } }
 
 		public void OnScroll(PointerEventData data)
 		{
