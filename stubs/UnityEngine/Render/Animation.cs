@@ -98,10 +98,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		Dictionary<string, bool> flags = new Dictionary<string, bool>();
-
-		public void SetTrigger(string name) { flags[name] = true; }
-
-		internal override void OnCloned() { flags = new Dictionary<string, bool>(flags); }
+		public void SetTrigger(string name) { }
 	}
 }

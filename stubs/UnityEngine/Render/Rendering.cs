@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's renderers, materials, shaders, sprites, lights and cameras: they keep the state the game sets and draw nothing.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -68,9 +67,7 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		static Dictionary<string, Vector4> globals = new Dictionary<string, Vector4>();
-
-		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
+		public static void SetGlobalVector(string name, Vector4 value) { }
 	}
 
 	public class Sprite : Object { }
