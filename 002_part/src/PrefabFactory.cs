@@ -50,7 +50,7 @@ public class PrefabFactory : MonoBehaviour
 		Instance = this;
 	}
 
-	static GameObject Any(GameObject[] prefabs)
+	public static GameObject Any(GameObject[] prefabs)
 	{
 		return Instantiate(prefabs[Random.Range(0, prefabs.Length)]);
 	}

@@ -449,11 +449,6 @@ public class Slice : MonoBehaviour
 		}
 	}
 
-	static GameObject any(GameObject[] prefabs)
-	{
-		return Instantiate(prefabs[UnityEngine.Random.Range(0, prefabs.Length)]);
-	}
-
 	protected GameObject createSpecialObstacle(int x, int type, int rotation, bool flip = false, bool keepWalkable = true)
 	{
 		if (!keepWalkable)
@@ -469,7 +464,7 @@ public class Slice : MonoBehaviour
 		GameObject go;
 		if (type < 0)
 		{
-			go = any(obstacles);
+			go = PrefabFactory.Any(obstacles);
 		}
 		else
 		{
@@ -515,7 +510,7 @@ public class Slice : MonoBehaviour
 	{
 		for (int n = 0; n < count; n++)
 		{
-			GameObject go = any(obstacles);
+			GameObject go = PrefabFactory.Any(obstacles);
 			int x = UnityEngine.Random.Range(avoidEdges ? 1 : 0, walkability.Length - (avoidEdges ? 1 : 0));
 			int rotation = turn ? UnityEngine.Random.Range(0, 4) : 0;
 			fake(put(go, x, offset, rotation, 1));
@@ -543,11 +538,11 @@ public class Slice : MonoBehaviour
 	{
 		if (left)
 		{
-			put(any(exteriorObstacles), -d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
+			put(PrefabFactory.Any(exteriorObstacles), -d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
 		}
 		if (right)
 		{
-			put(any(exteriorObstacles), walkability.Length - 1 + d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
+			put(PrefabFactory.Any(exteriorObstacles), walkability.Length - 1 + d, dz, city ? 0 : UnityEngine.Random.Range(0, 4), 1);
 		}
 	}
 
