@@ -25,13 +25,13 @@ public class AmbientSoundManager : MonoBehaviour {
 				targetSource = asm.graveyardSource;
 				break;
 			case SoundscapeType.Prison:
-				targetSource = asm.woodsSource;
-				break;
-			case SoundscapeType.Town:
 				targetSource = asm.prisonSource;
 				break;
-			case SoundscapeType.Woods:
+			case SoundscapeType.Town:
 				targetSource = asm.townSource;
+				break;
+			case SoundscapeType.Woods:
+				targetSource = asm.woodsSource;
 				break;
 			default:
 				return;
@@ -44,7 +44,10 @@ public class AmbientSoundManager : MonoBehaviour {
 			asm.currentSource.volume = 1f;
 			asm.currentSource.Play();
 		} else if (targetSource != asm.currentSource) {
-			// A request made during a fade replaces the incoming source.
+			// A request made during a fade replaces the incoming source, which is paused.
+			if (asm.nextSource != null) {
+				asm.nextSource.Pause();
+			}
 			asm.nextSource = targetSource;
 			asm.nextSource.volume = 0f;
 			asm.nextSource.Play();

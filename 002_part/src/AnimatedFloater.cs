@@ -11,6 +11,7 @@ public class AnimatedFloater: Floater {
 		downSpeed = 0;
 		upSpeed = 0;
 		SetFloatHeights(0);
+		prevPos = transform.position;
 	}
 	
 	override public float SurfaceHeight () {

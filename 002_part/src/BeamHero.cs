@@ -86,10 +86,10 @@ public class BeamHero : Hero {
 						}
 						// Enemies stop the beam unless piercing passes flesh. Turrets stop it only
 						// with no piercing.
-						if (primaryAttackPiercing == Piercing.None || primaryAttackPiercing == Piercing.Flesh) {
-							// The stop point is measured from the muzzle along the ray, using the
-							// distance from shotOrigin.
-							targetPosition = attackPosition + v1 * closestHit.distance;
+						if (primaryAttackPiercing == Piercing.None) {
+							// The stop point is measured from the muzzle along the ray: the distance
+							// from shotOrigin less the muzzle's lead on it.
+							targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 							stopAttack = true;
 						}
 					}
@@ -101,7 +101,7 @@ public class BeamHero : Hero {
 							killCount ++;
 						}
 						if (primaryAttackPiercing == Piercing.None) {
-							targetPosition = attackPosition + v1 * closestHit.distance;
+							targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 							stopAttack = true;
 						}
 					}
@@ -116,7 +116,7 @@ public class BeamHero : Hero {
 							// level passes through them.
 							if (!o.CanPierce (primaryAttackPiercing)) {
 								targetPosition = closestHit.point;
-								targetPosition = attackPosition + v1 * closestHit.distance;
+								targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 								stopAttack = true;
 							}
 						}
@@ -188,8 +188,8 @@ public class BeamHero : Hero {
 										killedGameObjects.Add (e.gameObject);
 										killCount ++;
 									}
-									if (primaryAttackPiercing == Piercing.None || primaryAttackPiercing == Piercing.Flesh) {
-										targetPosition = attackPosition + v1 * closestHit.distance;
+									if (primaryAttackPiercing == Piercing.None) {
+										targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 										stopAttack = true;
 									}
 								}
@@ -201,7 +201,7 @@ public class BeamHero : Hero {
 										killCount ++;
 									}
 									if (primaryAttackPiercing == Piercing.None) {
-										targetPosition = attackPosition + v1 * closestHit.distance;
+										targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 										stopAttack = true;
 									}
 								}
@@ -214,7 +214,7 @@ public class BeamHero : Hero {
                                         }
 										if (!o.CanPierce (primaryAttackPiercing)) {
 											targetPosition = closestHit.point;
-											targetPosition = attackPosition + v1 * closestHit.distance;
+											targetPosition = attackPosition + v1 * (closestHit.distance - cameraToPlayerDistance);
 											stopAttack = true;
 										}
 									}

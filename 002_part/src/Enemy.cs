@@ -341,7 +341,7 @@ public class Enemy : MonoBehaviour, IColliderAccessor
 					
 					// A death cell kills only when the enemy is not standing on a floater.
 					if (slice.DeathAt((int)groundPosition.x) && curFloater == null) {
-						Damage(health, transform.position, Vector3.down * 50 + slice.Force(), DestructionEffect.None);
+						Damage(int.MaxValue, transform.position, Vector3.down * 50 + slice.Force(), DestructionEffect.None);
 						
 						if (splashEffectPrefab != null){
 							Instantiate(splashEffectPrefab, groundPosition, Quaternion.identity);

@@ -142,6 +142,11 @@ public class GameCamera : MonoBehaviour {
     isShaking = false;
     targetOrthoSize = startOrthoSize;
     GetComponent<Camera>().orthographicSize = targetOrthoSize;
+    // The background camera took the death zoom from this one, so it is restored with it.
+    if (this == gameCamera && backgroundCamera != null) {
+      backgroundCamera.targetOrthoSize = targetOrthoSize;
+      backgroundCamera.GetComponent<Camera>().orthographicSize = targetOrthoSize;
+    }
     CameraFollow.TargetPlayer(true);
 
     isDoingDeathEffect = false;

@@ -7,11 +7,12 @@ public class GamePadButtonsScreen : MonoBehaviour {
 
     private void Update()
     {
-        // Destroy takes effect at the end of the frame, so the input check below still runs this
-        // frame.
+        // Destroy takes effect at the end of the frame, so the input check below is skipped by
+        // returning.
         if(PlayerPrefs.HasKey("seenButtonControls"))
         {
             Destroy(gameObject);
+            return;
         }
 
         if(InputManager.ActiveDevice.AnyButton.WasPressed ||

@@ -17,7 +17,8 @@ public class Grenade : Gibs {
 		return grenade;
 	}
 	
-	void Start () {
+	protected override void Awake () {
+		base.Awake ();
 		StartCoroutine (WaitThenExplode (ttl));
 	}
 	

@@ -95,10 +95,10 @@ public class Grenadier : Enemy {
 	IEnumerator WarnAndThrow(float distance) {
 		// The pose is shown a quarter of the way into the warning, and the throw comes at the end
 		// of it.
-		yield return new WaitForSeconds(secondaryAttackWarningPeriod * 0.25f);
+		yield return new WaitForSeconds(primaryAttackWarningPeriod * 0.25f);
 		//Show the attack
 		Warn();
-		yield return new WaitForSeconds(secondaryAttackWarningPeriod * 0.75f);
+		yield return new WaitForSeconds(primaryAttackWarningPeriod * 0.75f);
 		//Launch
 		Throw(distance);
 	}

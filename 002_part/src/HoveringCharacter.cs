@@ -26,10 +26,10 @@ public class HoveringCharacter : Character
         base.Update();
         if (this.hovering)
         {
-            this.hoverParam += Time.deltaTime;
+            this.hoverParam += Time.deltaTime * this.hoverSpeed;
             // 2π in float.
             this.hoverParam %= 6.28318548f;
-            base.transform.localPosition = this.basePos + Vector3.up * this.hoverMagnitude * Mathf.Sin(this.hoverParam * this.hoverSpeed);
+            base.transform.localPosition = this.basePos + Vector3.up * this.hoverMagnitude * Mathf.Sin(this.hoverParam);
         }
     }
 

@@ -44,8 +44,8 @@ public class LavaFlyingPlatforms : Liquid
             slice.direction = false;
         }
 
-        // This check runs last, so when both conditions hold direction ends up true.
-        if(rightTraversableIndex < slice.traversability.Length / 2)
+        // Otherwise, when everything reachable is in the left half, direction is forced true.
+        else if(rightTraversableIndex < slice.traversability.Length / 2)
         {
             slice.direction = true;
         }

@@ -307,7 +307,7 @@ public class MainPlayer : MonoBehaviour
 			}
 			else if(shocker != null)
 			{
-				Damage(1);
+				Damage(1, true);
 			}
 		}
 	}

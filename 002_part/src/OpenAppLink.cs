@@ -61,6 +61,8 @@ public class OpenAppLink : MonoBehaviour
         }
         else
         {
+            // Leaving for the browser is not the app opening.
+            gotPressed = false;
             Application.OpenURL("https://www.facebook.com/" + fbId);
         }
     }

@@ -117,6 +117,7 @@ public class Park : Slice {
 				GameObject fountain = PrefabFactory.Instance.CreateFountain();
 				float x = 7f;
 				fountain.transform.position += new Vector3(x,SurfaceHeight(),index);
+				fountain.transform.parent = transform;
 				walkability[6] = false;
 				walkability[7] = false;
 				walkability[8] = false;
@@ -131,6 +132,7 @@ public class Park : Slice {
 				GameObject fountain = PrefabFactory.Instance.CreateFountain();
 				float x = 2f;
 				fountain.transform.position += new Vector3(x,SurfaceHeight(),index);
+				fountain.transform.parent = transform;
 				walkability[1] = false;
 				walkability[2] = false;
 				walkability[3] = false;

@@ -13,9 +13,9 @@ public class PhysicsProjectile : Projectile {
 		
 		for (int i = 0; i < projectileComponents.Length; i++) {
 			ProjectileComponent pc = projectileComponents[i];
-			// Keeps a component only when its min and max both equal level; any other range is
+			// Keeps a component only when level lies within its min..max range; any other is
 			// destroyed.
-			if (pc.minLevel < level || pc.maxLevel > level) {
+			if (pc.minLevel > level || pc.maxLevel < level) {
 				Destroy(pc);
 			}
 		}

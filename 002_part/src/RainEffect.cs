@@ -156,7 +156,7 @@ public class RainEffect : MonoBehaviour
 
 
         // Raining
-        for (int i = 0; i < (int)makeDrops; ++i)
+        for (int i = (int)makeDrops; i > 0; --i)
         {
             Raindrop r = null;
 

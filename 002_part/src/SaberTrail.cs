@@ -94,5 +94,7 @@ public class SaberTrail : MonoBehaviour {
         meshFilter.mesh.vertices = vertices;
         meshFilter.mesh.uv = uvs;
         meshFilter.mesh.triangles = tris;
+        // The collider keeps the mesh it was given until it is assigned again.
+        GetComponent<MeshCollider>().sharedMesh = meshFilter.mesh;
     }
 }

@@ -236,8 +236,9 @@ public class SandWorm : MonoBehaviour
         }
         else
         {
-            // Move towards the kill target
+            // Move towards the kill target; the kill ends there.
             transform.position = Vector3.MoveTowards(transform.position, killTarget, Time.deltaTime * moveSpeed);
+            isKilling = transform.position != killTarget;
         }
     }
 

@@ -28,8 +28,8 @@ public class ShootyFlower : ShakeObstacle, IColliderAccessor {
     }
 
     void Update() {
-        // This timer has no pause check, so flowers keep attacking while the game is paused.
-        if (Time.time >= nextAttackTime) {
+        // Flowers hold their fire while the game is paused.
+        if (Time.time >= nextAttackTime && GameData.gameState != GameState.PAUSED) {
             StartCoroutine(Spit());
             nextAttackTime = Time.time + attackPeriod;
         }

@@ -97,8 +97,10 @@ public class Snow : Slice
 			snow.makeFakeExterior (false,true,true,-i);
 		}
         snow.ComputeTraversability();
-        // Marks the start of the snow stretch so AddTrooper skips the next few strips.
+        // Marks the start of the snow stretch so AddTrooper skips the next few strips, and counts
+        // the trooper spacing from here.
         startIndex = index;
+        lastTrooperIndex = index;
         return snow;
     }
 

@@ -73,7 +73,7 @@ public class StarshipConveyor : Slice
 		float adjustedX = x + positionOffset;
 		float nearestRound = Mathf.Round(adjustedX);
 		
-		return x + (1f-(nearestRound-adjustedX));
+		return x - (nearestRound-adjustedX);
 	}
 	
 	public Vector3 OffsetTarget(Vector3 target)

@@ -236,7 +236,8 @@ public class Sun : MonoBehaviour {
 			}
 		}
 		else
-			if (curState.multi)
+			// A blend cut short by going back to the current state leaves the light on that state.
+			if (curState.multi || transitionParam < 1)
 			{
 				light.intensity = curState.EvaluateIntensity();
 				light.color = curState.EvaluateColor();

@@ -47,7 +47,8 @@ public class TeslaCoil : MonoBehaviour {
         {
             Vector3 space = new Vector3(Mathf.Round(emitter.position.x + Random.Range(-range, range)), transform.position.y, Mathf.Round(emitter.position.z + Random.Range(-range, range)));
             if ((space - transform.position).magnitude <= 1) {
-                //do nothing
+                // Too near the coil to strike: try again next frame.
+                yield return null;
             }
             else {
                 float delay = Random.Range(first ? 0f : minPeriod, maxPeriod);

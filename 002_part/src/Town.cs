@@ -345,6 +345,8 @@ public class Town : Slice
         //make pump space not available
         town.walkability[pumpIndex] = false;
         town.walkability[pumpIndex + 1] = false;
+        town.SetTraversability(previousTraversability);
+        town.ComputeTraversability();
 
         town.TryCreateRaptors();
 
