@@ -4,11 +4,12 @@ using System.Collections.Generic;
 public class Forest : Slice {
 
 	/// <summary>
-	/// Static counters persist across slices and reset only through CreateFirst for startIndex.
+	/// Static counters persist across slices: startIndex resets through CreateFirst, the spacing
+	/// counters when a run starts (MapGenerator.StartZone).
 	/// </summary>
 	static int startIndex = 0;
-	static int lastTrooperIndex = 0;
-	static int lastDinoIndex = 0;
+	public static int lastTrooperIndex = 0;
+	public static int lastDinoIndex = 0;
 
 	public static List<Walkway> walkways;
 	public static int spacesSinceBirds = 0;

@@ -382,6 +382,10 @@ public class MapGenerator : MonoBehaviour
         {
             Rex.ResetRexState();
             Field.lastRaptor = 0;
+            Snow.lastTrooperIndex = 0;
+            Forest.lastTrooperIndex = 0;
+            Forest.lastDinoIndex = 0;
+            Starship.lastTrooperIndex = 0;
 
             MapGenerator.lastSoundscape = SoundscapeType.None;
         }

@@ -17,7 +17,7 @@ public class Snow : Slice
     /// <summary>
     /// Shared by every snow strip, so enemy spacing is counted across the whole run.
     /// </summary>
-    static int lastTrooperIndex;
+    public static int lastTrooperIndex;
     const int maxTrooperSpacing = 5;
 
 	public static Slice CreateTotalBlank(int index, bool[] previousTraversability)
@@ -97,10 +97,8 @@ public class Snow : Slice
 			snow.makeFakeExterior (false,true,true,-i);
 		}
         snow.ComputeTraversability();
-        // Marks the start of the snow stretch so AddTrooper skips the next few strips, and counts
-        // the trooper spacing from here.
+        // Marks the start of the snow stretch so AddTrooper skips the next few strips.
         startIndex = index;
-        lastTrooperIndex = index;
         return snow;
     }
 

@@ -667,5 +667,5 @@ public class Starship : Slice {
 		lastTrooperIndex = this.index;
 	}
 	
-	static int lastTrooperIndex = 0;
+	public static int lastTrooperIndex = 0;
 }
