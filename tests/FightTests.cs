@@ -124,4 +124,66 @@ public class FightTests : GameTest
 		Assert.True(spit == null);
 		Assert.Equal(health - 1, GameData.playerHealth);
 	}
+
+	[Fact]
+	public void FleshPiercingBeamHitsAnEnemyAndTheOneBehindIt()
+	{
+		StartRun();
+		MainPlayer.Instance.GetComponentInChildren<BeamHero>().primaryAttackPiercing = Piercing.Flesh;
+		Melee front = Melee.CreateHeavy(Row(2), Lane()), back = Melee.CreateHeavy(Row(3), Lane());
+		front.MakeTutorialEnemy();
+		back.MakeTutorialEnemy();
+		Run("pad action1", "wait 0.3");
+		Assert.True(front.Health() < 4);
+		Assert.True(back.Health() < 4);
+	}
+
+	[Fact]
+	public void GrenadeBlastsBeforeItsTtlEnds()
+	{
+		StartRun();
+		Grenade grenade = Grenade.Create(new Vector3(Lane(), Row(3).SurfaceHeight() + 1, Row(3).Index()), Quaternion.identity);
+		for (int i = 0; i < 20 && grenade != null; i++) Run("wait 0.05");
+		Assert.True(grenade == null);
+		Assert.NotNull(Object.FindObjectOfType<Explosion>());
+	}
+
+	[Fact]
+	public void ShootyFlowerHoldsItsFireWhilePaused()
+	{
+		StartRun();
+		Slice jungle = Array.Find(PrefabFactory.Instance.slicePrefabs, s => s.name == "jungle").GetComponent<Slice>();
+		Object.Instantiate(Array.Find(jungle.specialObstacles, o => o.GetComponent<ShootyFlower>() != null), new Vector3(Lane(), Row(2).SurfaceHeight(), Row(2).Index()), Quaternion.identity);
+		Run("click PauseButton");
+		bool spat = false;
+		for (int i = 0; i < 30 && !spat; i++)
+		{
+			Run("wait 0.1");
+			spat = Object.FindObjectOfType<EnemyProjectile>() != null;
+		}
+		Assert.False(spat);
+		Run("click UnpauseButton");
+		for (int i = 0; i < 60 && !spat; i++)
+		{
+			Run("wait 0.1");
+			spat = Object.FindObjectOfType<EnemyProjectile>() != null;
+		}
+		Assert.True(spat);
+	}
+
+	[Fact]
+	public void SandWormBitesAgainAfterAKill()
+	{
+		StartRun();
+		// Two still enemies on the worm's row: after one bite it goes on and bites the other.
+		Slice row = Row(3);
+		SandWorm.Create(row);
+		Melee first = Melee.CreateRed(row, 2), second = Melee.CreateRed(row, 7);
+		first.MakeTutorialEnemy();
+		second.MakeTutorialEnemy();
+		for (int i = 0; i < 600 && first != null && second != null; i++) Run("wait 0.1");
+		Assert.True(first == null || second == null);
+		for (int i = 0; i < 600 && (first != null || second != null); i++) Run("wait 0.1");
+		Assert.True(first == null && second == null);
+	}
 }
