@@ -100,4 +100,42 @@ public class RunTests : GameTest
 		Assert.Empty(Object.FindObjectsOfType<TutorialJH>());
 		Assert.Equal("beachFirst(Clone)", MapGenerator.Instance.SliceAtIndex(0).name);
 	}
+
+	[Fact]
+	public void RowsMadeAheadKeepAPathAndTheirLanes()
+	{
+		Play();
+		bool[] full = Enumerable.Repeat(true, 10).ToArray();
+		// Lava platforms after a path reached only at the right edge flow left, so the path goes on; a flip or a coin toss must not send them right.
+		bool[] rightEdge = Enumerable.Range(0, 10).Select(i => i == 9).ToArray();
+		for (int i = 0; i < 5; i++)
+		{
+			Liquid lava = (Liquid)LavaFlyingPlatforms.Create(40 + i, true, rightEdge);
+			Assert.True(lava.Speed() < 0);
+			Assert.Contains(true, lava.Traversability());
+		}
+		// The gas station's row carries the path on through its open lanes.
+		Town.PickGasStationSide();
+		Town station = Town.CreateGasStation(45, full);
+		Assert.Contains(true, station.Traversability());
+		Assert.All(Enumerable.Range(0, 10).Where(x => station.traversability[x]), x => Assert.True(station.WalkableAt(x)));
+		// A conveyor's target lane moves only by the belt's fraction of a lane.
+		StarshipConveyor belt = (StarshipConveyor)StarshipConveyor.Create(46, full);
+		Assert.Equal(3f, belt.OffsetTarget(new Vector3(3, 0, 46)).x, 3);
+		Run("wait 0.7");
+		Assert.InRange(belt.OffsetTarget(new Vector3(3, 0, 46)).x, 2.5f, 3.5f);
+	}
+
+	[Fact]
+	public void TeslaCoilWithNoSpotFarEnoughToStrikeKeepsTheGameRunning()
+	{
+		Play();
+		Slice row = MapGenerator.Instance.SliceAt(4);
+		TeslaCoil coil = TeslaCoil.Create(0.4f, 1f, 2f, 1);
+		coil.transform.position = new Vector3(2, row.SurfaceHeight(), 4);
+		int frame = Time.frameCount;
+		Run("frames 30");
+		Assert.True(coil != null);
+		Assert.True(Time.frameCount >= frame + 30);
+	}
 }
