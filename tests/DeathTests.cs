@@ -69,7 +69,7 @@ public class DeathTests : GameTest
 	}
 
 	[Fact]
-	public void DamageTakesAHeartAndTheLastHitCrumbles()
+	public void DamageTakesAHeartAndTheLastShockElectrocutes()
 	{
 		Play();
 		GroundShockEffect.Create(MainPlayer.Instance.transform.position, 0.2f);
@@ -85,8 +85,26 @@ public class DeathTests : GameTest
 		}
 		Assert.False(Active("Heart1"));
 		Assert.True(MainPlayer.Instance.IsDead());
+		// The shock death chars the hero black; a crumble leaves it as it was.
+		Assert.Equal(Color.black, MainPlayer.Instance.GetComponentInChildren<Hero>().parts[0].GetComponent<Renderer>().material.color);
 		Run("wait 3");
 		Assert.True(Active("ContinuePopup"));
+	}
+
+	[Fact]
+	public void EnemyLandingOnADeathCellDiesWhateverItsHealthBoost()
+	{
+		Play();
+		// This character's enemies take four times their health on the first hit.
+		GameData.curCharacter = 9;
+		int x = Mathf.RoundToInt(MainPlayer.Instance.transform.position.x), z = Mathf.RoundToInt(MainPlayer.Instance.transform.position.z);
+		Melee m = Melee.CreateRed(Row(z + 2), x);
+		Vector3 start = m.GroundPosition();
+		for (int i = 0; i < 600 && m.GroundPosition() == start; i++) Run("frames 1");
+		// Mid-hop, every cell it can land on turns deadly.
+		for (int i = 0; i < Row(z + 1).death.Length; i++) Row(z + 1).death[i] = Row(z + 2).death[i] = true;
+		for (int i = 0; i < 120 && m != null; i++) Run("frames 1");
+		Assert.True(m == null);
 	}
 
 	[Fact]
@@ -109,6 +127,7 @@ public class DeathTests : GameTest
 	{
 		Play();
 		Vector3 checkpoint = MainPlayer.Instance.transform.position;
+		float size = GameObject.Find("BackgroundCamera").GetComponent<Camera>().orthographicSize;
 		Die();
 		Run("click ContinueButton");
 		Assert.False(Active("ContinuePopup"));
@@ -119,6 +138,9 @@ public class DeathTests : GameTest
 		Run("pad up", "wait 1");
 		Assert.Equal(3, GameData.GetScore());
 		Assert.True(Active("GameplayUI"));
+		// Both cameras are back at the size they started at, the background one no longer zoomed in for the death.
+		Assert.Equal(size, GameObject.Find("MainCamera").GetComponent<Camera>().orthographicSize, 3);
+		Assert.Equal(size, GameObject.Find("BackgroundCamera").GetComponent<Camera>().orthographicSize, 3);
 	}
 
 	[Fact]
