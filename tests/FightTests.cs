@@ -155,20 +155,11 @@ public class FightTests : GameTest
 		Slice jungle = Array.Find(PrefabFactory.Instance.slicePrefabs, s => s.name == "jungle").GetComponent<Slice>();
 		Object.Instantiate(Array.Find(jungle.specialObstacles, o => o.GetComponent<ShootyFlower>() != null), new Vector3(Lane(), Row(2).SurfaceHeight(), Row(2).Index()), Quaternion.identity);
 		Run("click PauseButton");
-		bool spat = false;
-		for (int i = 0; i < 30 && !spat; i++)
-		{
-			Run("wait 0.1");
-			spat = Object.FindObjectOfType<EnemyProjectile>() != null;
-		}
-		Assert.False(spat);
+		for (int i = 0; i < 30 && Object.FindObjectOfType<EnemyProjectile>() == null; i++) Run("wait 0.1");
+		Assert.Null(Object.FindObjectOfType<EnemyProjectile>());
 		Run("click UnpauseButton");
-		for (int i = 0; i < 60 && !spat; i++)
-		{
-			Run("wait 0.1");
-			spat = Object.FindObjectOfType<EnemyProjectile>() != null;
-		}
-		Assert.True(spat);
+		for (int i = 0; i < 60 && Object.FindObjectOfType<EnemyProjectile>() == null; i++) Run("wait 0.1");
+		Assert.NotNull(Object.FindObjectOfType<EnemyProjectile>());
 	}
 
 	[Fact]
