@@ -8,6 +8,6 @@ public class KeepAround : MonoBehaviour
     {
         // Passing the GameObject rather than the component keeps the whole object and its children
         // alive across scene loads.
-        UnityEngine.Object.DontDestroyOnLoad(transform.gameObject);
+        DontDestroyOnLoad(gameObject);
     }
 }

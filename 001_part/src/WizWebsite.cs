@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -17,15 +16,15 @@ public class WizWebsite : MonoBehaviour
 
     public IEnumerator Start()
     {
-        var wWW = new WWW(url);
+        var www = new WWW(url);
         // Start runs as a coroutine here, so error and text are read only once the download
         // finishes.
-        yield return wWW;
-        if (!string.IsNullOrEmpty(wWW.error))
+        yield return www;
+        if (!string.IsNullOrEmpty(www.error))
         {
-            Debug.Log(RuntimeServices.op_Addition("ALEXXXXXXX: ", (object)wWW.error));
+            Debug.Log("ALEXXXXXXX: " + www.error);
             yield break;
         }
-        var text = wWW.text;
+        var text = www.text;
     }
 }
