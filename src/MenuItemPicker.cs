@@ -44,8 +44,7 @@ public class MenuItemPicker : MonoBehaviour
 
                 // No DontRequireReceiver option here, so Unity logs an error if no component
                 // handles OnSelected.
-                var message = "OnSelected";
-                gameObject.SendMessage(message);
+                gameObject.SendMessage("OnSelected");
             }
             // Lerp clamps, so growth stops at selectedSize once growTime has passed.
             objectTransform.localScale = Vector3.Lerp(normSize, selectedSize, (Time.time - selectedTime) / growTime);
@@ -63,8 +62,7 @@ public class MenuItemPicker : MonoBehaviour
                 isSelected = false;
                 objectTransform.position = thisTransform.position;
                 objectTransform.rotation = rot;
-                var message = "OnDeselected";
-                gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage("OnDeselected", SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -81,8 +79,7 @@ public class MenuItemPicker : MonoBehaviour
             isSelected = false;
             objectTransform.position = thisTransform.position;
             objectTransform.rotation = rot;
-            var message = "OnDeselected";
-            gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnDeselected", SendMessageOptions.DontRequireReceiver);
         }
     }
 }
