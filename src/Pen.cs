@@ -66,7 +66,7 @@ public class Pen : Slice {
 				// capped at 1..2 cells to fit before the edge post.
 				if (Random.Range(0,2) == 0 && i < p.walkability.Length-5 || (hasSwing == 0 && i == p.walkability.Length-5) ) {
 					bkn = Random.Range(1,i==p.walkability.Length-5 ? 3 : 4);
-					GameObject b = p.createSpecialObstacle(i,0,2,false,false);
+					p.createSpecialObstacle(i,0,2,false,false);
 					continue;
 				}
 			}
@@ -103,12 +103,12 @@ public class Pen : Slice {
 			if (bkn < 0) {
 				if (Random.Range(0,2) == 0 && i < p.walkability.Length-5 || (hasSwing == 0 && i == p.walkability.Length-5) ) {
 					bkn = Random.Range(1,i==p.walkability.Length-5 ? 3 : 4);
-					GameObject b = p.createSpecialObstacle(i,1,0,false,false);
+					p.createSpecialObstacle(i,1,0,false,false);
 					continue;
 				}
 			}
 			if (bkn == 0) {
-				GameObject f = p.createSpecialObstacle(i,0,0,false,false);
+				p.createSpecialObstacle(i,0,0,false,false);
 			} else if (bkn < 0) {
 				p.createFenceObstacle(i,0,0);
 			}	
