@@ -193,11 +193,11 @@ public class RainEffect : MonoBehaviour
             r.lr.SetPosition(1, to);
 
             // splash particle
-            Vector3 required = 0.5f * Vector3.right + Vector3.up;
+            Vector3 splashVelocity = 0.5f * Vector3.right + Vector3.up;
 
             for (int j = 0; j < 6; j++)
             {
-                GetComponent<ParticleSystem>().Emit(to, Quaternion.Euler(0, j * 1f / 6f * 360f, 0) * required, 0.1f, 0.7f, splashColor);
+                GetComponent<ParticleSystem>().Emit(to, Quaternion.Euler(0, j * 1f / 6f * 360f, 0) * splashVelocity, 0.1f, 0.7f, splashColor);
             }
 
             r.alpha = 1f;
