@@ -22,7 +22,7 @@ public class Grenadier : Enemy {
 		
 		Grenadier grenadier;
 		grenadier = gameObject.GetComponent<Grenadier> ();
-		grenadier.transform.position = new Vector3 ((float) x, slice.SurfaceHeight(), (float) slice.Index ());
+		grenadier.transform.position = new Vector3 (x, slice.SurfaceHeight(), slice.Index ());
 		grenadier.groundPosition = grenadier.transform.position;
 		grenadier.groundTarget = grenadier.groundPosition;
 		grenadier.slice = slice;

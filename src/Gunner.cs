@@ -25,7 +25,7 @@ public class Gunner : Enemy {
 		
 		Gunner gunner;
 		gunner = gameObject.GetComponent<Gunner> ();
-		gunner.transform.position = new Vector3 ((float) x, slice.SurfaceHeight(), (float) slice.Index ());
+		gunner.transform.position = new Vector3 (x, slice.SurfaceHeight(), slice.Index ());
 		gunner.groundPosition = gunner.transform.position;
 		gunner.groundTarget = gunner.groundPosition;
 		gunner.slice = slice;
@@ -42,7 +42,7 @@ public class Gunner : Enemy {
 		GameObject gameObject = PrefabFactory.Instance.CreateSnowGunner ();
 		
 		Gunner gunner = gameObject.GetComponent<Gunner> ();
-		gunner.transform.position = new Vector3 ((float) x, slice.SurfaceHeight(), (float) slice.Index ());
+		gunner.transform.position = new Vector3 (x, slice.SurfaceHeight(), slice.Index ());
 		gunner.groundPosition = gunner.transform.position;
 		gunner.groundTarget = gunner.groundPosition;
 		gunner.slice = slice;
@@ -59,7 +59,7 @@ public class Gunner : Enemy {
 		GameObject gameObject = PrefabFactory.Instance.CreateSandGunner ();
 		
 		Gunner gunner = gameObject.GetComponent<Gunner> ();
-		gunner.transform.position = new Vector3 ((float) x, slice.SurfaceHeight(), (float) slice.Index ());
+		gunner.transform.position = new Vector3 (x, slice.SurfaceHeight(), slice.Index ());
 		gunner.groundPosition = gunner.transform.position;
 		gunner.groundTarget = gunner.groundPosition;
 		gunner.slice = slice;
@@ -76,7 +76,7 @@ public class Gunner : Enemy {
 		GameObject gameObject = PrefabFactory.Instance.CreateLightDroid ();
 		
 		Gunner gunner = gameObject.GetComponent<Gunner> ();
-		gunner.transform.position = new Vector3 ((float) x, slice.SurfaceHeight(), (float) slice.Index ());
+		gunner.transform.position = new Vector3 (x, slice.SurfaceHeight(), slice.Index ());
 		gunner.groundPosition = gunner.transform.position;
 		gunner.groundTarget = gunner.groundPosition;
 		gunner.slice = slice;

@@ -47,7 +47,7 @@ public class Herd : Slice {
 
         slice.index = index;
         // Lanes are one unit apart along z, and the slice index sets this lane's z.
-        slice.transform.position += Vector3.forward * (float)index;
+        slice.transform.position += Vector3.forward * index;
         slice.Color ();
         slice.makeExterior (false, true, true, false);
         slice.SetTraversability (previousTraversability);
@@ -65,7 +65,7 @@ public class Herd : Slice {
         slice.offset     = Vector3.forward * 0.5f;
 
         slice.index = index;
-        slice.transform.position += Vector3.forward * (float)index;
+        slice.transform.position += Vector3.forward * index;
         slice.Color();
         slice.makeExterior(false, true, true, false);
         slice.SetTraversability(previousTraversability);
@@ -89,7 +89,7 @@ public class Herd : Slice {
         slice.offset     = Vector3.forward * 0.5f;
 
         slice.index = index;
-        slice.transform.position += Vector3.forward * (float)index;
+        slice.transform.position += Vector3.forward * index;
         slice.Color();
         slice.makeExterior(false, true, true, false);
         slice.SetTraversability(previousTraversability);
