@@ -27,8 +27,7 @@ public class HoveringCharacter : Character
         if (this.hovering)
         {
             this.hoverParam += Time.deltaTime * this.hoverSpeed;
-            // 2π in float.
-            this.hoverParam %= 6.28318548f;
+            this.hoverParam %= Mathf.PI * 2f;
             base.transform.localPosition = this.basePos + Vector3.up * this.hoverMagnitude * Mathf.Sin(this.hoverParam);
         }
     }
