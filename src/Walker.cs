@@ -109,8 +109,6 @@ public class Walker : Enemy
 			//shoot
 			shotTarget = player.GroundTarget() - Vector3.up * 0.5f;
 			
-			RaycastHit hitInfo;
-
 			float height = Mathf.Abs(headPivot.position.y - shotTarget.y);
 			float dist = lineLength; 										
 			// Pitches the head down from horizontal by the slope to the target, plus 10 degrees.
