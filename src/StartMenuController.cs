@@ -83,7 +83,7 @@ public class StartMenuController : MonoBehaviour {
 		}
 		Debug.Log ("dismiss");
 		PointerEventData ev = new PointerEventData(EventSystem.current);
-		ExecuteEvents.Execute((GameObject) db,ev,ExecuteEvents.submitHandler);
+		ExecuteEvents.Execute(db,ev,ExecuteEvents.submitHandler);
 	}
 
 	public void PlayPressed() {

@@ -78,7 +78,7 @@ public class Walker : Enemy
 			foreach(Transform muzzle in muzzleTransforms)
 			{
 				firePosition += muzzle.position;
-				firePosition /= (float)muzzleTransforms.Length;
+				firePosition /= muzzleTransforms.Length;
 			}
 		}
 		
