@@ -460,9 +460,9 @@ public class TutorialJH : Slice
 		slice.colorParam = Mathf.InverseLerp(8, 25, index);
 		slice.Color();
 
-		slice.createFenceObstacle(7-1, 0, 1);
-		slice.createFenceObstacle(7+1, 0, 1);
-		slice.traversability[7] = true;
+		slice.createFenceObstacle(firstPathX-1, 0, 1);
+		slice.createFenceObstacle(firstPathX+1, 0, 1);
+		slice.traversability[firstPathX] = true;
 		slice.makeInterior(UnityEngine.Random.Range(minObstacles, maxObstacles +1), false, false);
 		
 		slice.makeExterior(false, true, true, false);
@@ -485,8 +485,8 @@ public class TutorialJH : Slice
 
 		slice.Color();
 		
-		slice.createFenceObstacle(7-1, 0, 1);
-		slice.createFenceObstacle(7+1, 0, 1);
+		slice.createFenceObstacle(firstPathX-1, 0, 1);
+		slice.createFenceObstacle(firstPathX+1, 0, 1);
 
 		GameObject trigger = Instantiate(slice.triggers[2]) as GameObject;
 		trigger.transform.position = new Vector3(firstPathX,
