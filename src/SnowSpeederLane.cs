@@ -62,9 +62,9 @@ public class SnowSpeederLane : Slice
 
 	protected override void Update()
 	{
-		// Outside the default state, the timer moves forward by each frame's time. During a pause
+		// Outside the PLAYING state, the timer moves forward by each frame's time. During a pause
 		// Time.time keeps running, so this delays the next pass by the time spent paused.
-		if (GameData.gameState != default(GameState)) {
+		if (GameData.gameState != GameState.PLAYING) {
 			nextSpeeder += Time.deltaTime;
 			if (GameData.gameState == GameState.PAUSED) {
 				return;
