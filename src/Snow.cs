@@ -144,7 +144,7 @@ public class Snow : Slice
 			Vector3 newSize = firstSize;
 			newSize.Scale (new Vector3 ((float)(snow.walkability.Length - indexSpan.width) / (float)snow.walkability.Length, 1f, 1f));
 			snow.alternateMaterialParts [0].localScale = newSize;
-			snow.alternateMaterialParts [0].position += Vector3.left * (float)indexSpan.width * 0.5f + Vector3.right * indexSpan.width;
+			snow.alternateMaterialParts [0].position += Vector3.left * indexSpan.width * 0.5f + Vector3.right * indexSpan.width;
 
 			// Chasm cells kill and block movement before interior objects and enemies are placed,
 			// so nothing is put in the gap.
@@ -170,7 +170,7 @@ public class Snow : Slice
 			Vector3 newSize = firstSize;
 			newSize.Scale (new Vector3 ((float)(snow.walkability.Length - indexSpan.width) / (float)snow.walkability.Length, 1f, 1f));
 			snow.alternateMaterialParts [0].localScale = newSize;
-			snow.alternateMaterialParts [0].position += Vector3.left * (float)indexSpan.width * 0.5f;
+			snow.alternateMaterialParts [0].position += Vector3.left * indexSpan.width * 0.5f;
 
 			for (int i = indexSpan.startIndex; i < indexSpan.startIndex + indexSpan.width; i++) {
 				snow.death [i] = true;
@@ -195,13 +195,13 @@ public class Snow : Slice
             // right piece to 0.4.
             newSize.Scale(new Vector3((float)indexSpan.startIndex / (float)snow.walkability.Length, 1f, 1f));
             snow.alternateMaterialParts[0].localScale = newSize;
-            snow.alternateMaterialParts[0].position += Vector3.left*(float)(snow.walkability.Length-indexSpan.startIndex) * 0.5f;
+            snow.alternateMaterialParts[0].position += Vector3.left*(snow.walkability.Length-indexSpan.startIndex) * 0.5f;
 
             Vector3 secondSize = snow.alternateMaterialParts[1].localScale;
             Vector3 secondNewSize = secondSize;
             secondNewSize.Scale(new Vector3((float)(snow.walkability.Length - (indexSpan.startIndex + indexSpan.width)) / (float)snow.walkability.Length, 1f, 1f));
             snow.alternateMaterialParts[1].localScale = secondNewSize;
-            snow.alternateMaterialParts[1].position += Vector3.left * (float)(indexSpan.startIndex + indexSpan.width) * 0.5f + Vector3.right*(float)(indexSpan.startIndex + indexSpan.width);
+            snow.alternateMaterialParts[1].position += Vector3.left * (indexSpan.startIndex + indexSpan.width) * 0.5f + Vector3.right*(indexSpan.startIndex + indexSpan.width);
 
 			for (int i = indexSpan.startIndex; i < indexSpan.startIndex + indexSpan.width; i++) {
 				snow.death [i] = true;

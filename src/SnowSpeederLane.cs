@@ -99,7 +99,7 @@ public class SnowSpeederLane : Slice
 			speed	= UnityEngine.Random.Range (minSpeederSpeed, maxSpeederSpeed);
 			speeder.SetSpeed(speed);
 			// The speeder starts at x -5 going right, or x 15 going left.
-			speeder.transform.position = new Vector3 ((float)(direction?-5:15), SurfaceHeight(), index+0.5f);
+			speeder.transform.position = new Vector3 (direction?-5:15, SurfaceHeight(), index+0.5f);
 			speeder.transform.forward = direction?Vector3.right:Vector3.left;
 			speeding = true;
 		}
