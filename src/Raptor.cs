@@ -76,9 +76,9 @@ public class Raptor : Enemy {
         Vector3 reach = player.GroundTarget() - groundPosition;
         reach.y = 0;
 
-        float tooClose = reach.magnitude;
+        float distance = reach.magnitude;
 
-        if (!primaryAttackCoolingDown && tooClose > minPrimaryAttackRange && tooClose < maxPrimaryAttackRange)
+        if (!primaryAttackCoolingDown && distance > minPrimaryAttackRange && distance < maxPrimaryAttackRange)
         {
             primaryAttackCoolDownRemaining = primaryAttackWarningPeriod + primaryAttackDuration + UnityEngine.Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
             primaryAttackCoolingDown = true;
