@@ -141,7 +141,6 @@ public class Raptor : Enemy {
 
     private void Bite()
     {
-        Vector3 bitePoint = transform.forward;
         isAttacking = false;
         RaycastHit rayHit;
 

@@ -258,9 +258,6 @@ public class Rex : Enemy
     /// </summary>
     private void Bite()
     {
-        // This value is not used further down.
-        Vector3 pos = transform.forward;
-
         // Stop trying to move (make sure we stop) and allow movement
         isAttacking = false;
         // After biting, the rex waits 2 seconds before it moves again.
