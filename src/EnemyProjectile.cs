@@ -34,8 +34,6 @@ public class EnemyProjectile : MonoBehaviour
 	
 	void OnCollisionEnter(Collision other)
 	{
-		bool destroy = false;
-		
 		// The player is damaged at most once per projectile.
 		if (!hasDamagedPlayer)
 		{
@@ -44,7 +42,6 @@ public class EnemyProjectile : MonoBehaviour
 			{
 				mp.Damage(damage);
 				hasDamagedPlayer = true;
-				destroy = true;
 			}
 		}
 		
@@ -55,7 +52,6 @@ public class EnemyProjectile : MonoBehaviour
 			if (e.Damage(damage, transform.position, transform.forward * speed * 5, DestructionEffect.None)) {
 				GameServiceManager.Instance.UnlockAchievement(AchievementType.REFLEXES);
 			}
-			destroy = true;
 		}
 		
 		Obstacle o = other.gameObject.GetComponent<Obstacle>();
