@@ -32,8 +32,7 @@ public class BeamHero : Hero {
 			Beam attackBeam = attackEffect.GetComponent <Beam> ();
 			ParticleSystem ps = attackEffect.GetComponentInChildren<ParticleSystem> ();
 			if (ps != null) {
-				Vector3 direct = PrimaryAttackTransform ().position;
-				ps.transform.position = direct;
+				ps.transform.position = PrimaryAttackTransform ().position;
 				ps.Play ();
 			}
 
