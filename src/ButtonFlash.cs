@@ -36,8 +36,8 @@ public class ButtonFlash : MonoBehaviour
     {
         if (!isFlashing)
             return;
-        // The current color decides which delay applies: flashOn is how long the original color is
-        // held, flashOff how long flashColor is held.
+        // The current color decides which delay applies: flashOff is how long the original color is
+        // held, flashOn how long flashColor is held.
         if ((isColor1 && Time.time - changeTime >= flashOff) || (!isColor1 && Time.time - changeTime >= flashOn))
         {
             if (isColor1)
@@ -56,7 +56,7 @@ public class ButtonFlash : MonoBehaviour
 
     /// <summary>
     /// Each enable restarts the cycle on the original color, so the first switch to flashColor
-    /// comes flashOn seconds later.
+    /// comes flashOff seconds later.
     /// </summary>
     void OnEnable()
     {
