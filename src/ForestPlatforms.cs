@@ -24,23 +24,23 @@ public class ForestPlatforms : Liquid {
 			Forest.walkways = new List<Walkway> ();
 		}
 		GameObject obj = PrefabFactory.Instance.CreateSlice ("forestPlatforms");
-		ForestPlatforms z = obj.GetComponent<ForestPlatforms> ();
-		z.junctions = new PipeJunction[10];
-		for (int i = 0; i < z.junctions.Length; i++) {
-			z.junctions[i] = new PipeJunction();
+		ForestPlatforms slice = obj.GetComponent<ForestPlatforms> ();
+		slice.junctions = new PipeJunction[10];
+		for (int i = 0; i < slice.junctions.Length; i++) {
+			slice.junctions[i] = new PipeJunction();
 		}
 		if (Forest.walkways.Count == 0) {
 			// The upper bound is exclusive, so this always yields two walkways.
 			int count = UnityEngine.Random.Range (2, 3);
 			for (int i = 0; i < count; i++) {
-				int walkwayIndex = UnityEngine.Random.Range (1, z.walkability.Length - 1);
+				int walkwayIndex = UnityEngine.Random.Range (1, slice.walkability.Length - 1);
 				Forest.walkways.Add (new Walkway (walkwayIndex, UnityEngine.Random.Range (3, 6)));
 			}
 		}
 
-		z.index = index;
-		z.transform.position += Vector3.forward * index;
-		bool[] activeIndices = new bool[z.walkability.Length];
+		slice.index = index;
+		slice.transform.position += Vector3.forward * index;
+		bool[] activeIndices = new bool[slice.walkability.Length];
 		for (int i = 0; i < activeIndices.Length; i++) {
 			activeIndices [i] = false;
 		}
@@ -48,44 +48,44 @@ public class ForestPlatforms : Liquid {
 		List<Walkway> toAdd = new List<Walkway> ();
 		foreach(Walkway walkway in Forest.walkways) {
 			activeIndices [walkway.index] = true;
-			z.junctions [walkway.index].back = true;
+			slice.junctions [walkway.index].back = true;
 			// When a walkway is due to move, a new lane is picked and every lane between old and
 			// new is bridged with left and right links.
 			bool shouldMove = walkway.Progress ();
 			if (shouldMove) {
 				toRemove.Add (walkway);
-				int newWalkwayIndex = UnityEngine.Random.Range (2, z.walkability.Length - 2);
+				int newWalkwayIndex = UnityEngine.Random.Range (2, slice.walkability.Length - 2);
 				toAdd.Add (new Walkway (newWalkwayIndex, UnityEngine.Random.Range (3, 6)));
-				z.junctions [walkway.index].back = true;
-				z.junctions [newWalkwayIndex].forward = true;
+				slice.junctions [walkway.index].back = true;
+				slice.junctions [newWalkwayIndex].forward = true;
 				int minIndex = walkway.index <= newWalkwayIndex ? walkway.index : newWalkwayIndex;
 				int maxIndex = walkway.index >= newWalkwayIndex ? walkway.index : newWalkwayIndex;
 				for (int i = minIndex; i <= maxIndex; i++) {
 					activeIndices [i] = true;
 					if (i != minIndex) {
-						z.junctions [i].left = true;
+						slice.junctions [i].left = true;
 					}
 					if (i != maxIndex) {
-						z.junctions [i].right = true;
+						slice.junctions [i].right = true;
 					}
 				}
 			} else {
-				z.junctions[walkway.index].forward = true;
+				slice.junctions[walkway.index].forward = true;
 			}
 		}
-		for (int i = 0; i < z.walkability.Length; i++) {
+		for (int i = 0; i < slice.walkability.Length; i++) {
 			if (activeIndices [i]) {
 				if (i - 1 >= 0 && activeIndices [i - 1]) {
-					z.junctions [i].left = true;
+					slice.junctions [i].left = true;
 				}
-				if (i + 1 < z.walkability.Length && activeIndices [i + 1]) {
-					z.junctions [i].right = true;
+				if (i + 1 < slice.walkability.Length && activeIndices [i + 1]) {
+					slice.junctions [i].right = true;
 				}
 				if (forceObstacles) {
-					z.junctions [i].forward = true;
+					slice.junctions [i].forward = true;
 				}
 				if (prevSlice != null && prevSlice.traversability[i]) {
-					z.junctions [i].back = true;	
+					slice.junctions [i].back = true;	
 				}
 			}
 		}
@@ -97,29 +97,29 @@ public class ForestPlatforms : Liquid {
 		foreach (Walkway w in toAdd) {
 			Forest.walkways.Add (w);
 		}
-		for (int i = 0; i < z.walkability.Length; i++) {
+		for (int i = 0; i < slice.walkability.Length; i++) {
 			if (activeIndices [i]) {
 				if (forceObstacles) {
-					z.createSpecialObstacle (i, z.junctions [i].ObstacleIndex (), 0, false, true);
+					slice.createSpecialObstacle (i, slice.junctions [i].ObstacleIndex (), 0, false, true);
 				}
-				z.SetWalkability (i, true);
-				z.traversability [i] = true;
+				slice.SetWalkability (i, true);
+				slice.traversability [i] = true;
 			} else {
 				// Every lane is walkable, but inactive lanes are untraversable and deadly.
-				z.SetWalkability (i, true);
-				z.traversability [i] = false;
-				z.death [i] = true;
+				slice.SetWalkability (i, true);
+				slice.traversability [i] = false;
+				slice.death [i] = true;
 			}
 		}
-		z.Color ();
-		z.AddTrooper ();
-		z.floaters = new List<Floater> ();
+		slice.Color ();
+		slice.AddTrooper ();
+		slice.floaters = new List<Floater> ();
 		// Robots start on a one in three roll, or forcibly after two robot-free slices.
 		if (UnityEngine.Random.Range (0, 3) == 0 || Forest.spacesSinceBirds > 1) {
-			z.StartRobots ();
+			slice.StartRobots ();
 			Forest.spacesSinceBirds = 0;
-			for (int i = 0; i < z.danger.Length; i++) {
-				z.danger [i] = true;
+			for (int i = 0; i < slice.danger.Length; i++) {
+				slice.danger [i] = true;
 			}
 		} else {
 			Forest.spacesSinceBirds++;
@@ -128,7 +128,7 @@ public class ForestPlatforms : Liquid {
 		// traversability is set.
 		if (prevSlice != null && prevSlice != null && prevSlice.junctions != null) {
 			for (int i = 0; i < prevSlice.walkability.Length; i++) {
-				if (prevSlice.traversability [i] && z.traversability [i]) {
+				if (prevSlice.traversability [i] && slice.traversability [i]) {
 					prevSlice.junctions [i].forward = true;
 				}
 				if (prevSlice.traversability[i]) {
@@ -136,11 +136,11 @@ public class ForestPlatforms : Liquid {
 				}
 			}
 		}
-		prevSlice = z;
+		prevSlice = slice;
 
-        z.AddCoins();
+        slice.AddCoins();
 
-		return z;
+		return slice;
 	}
 
 	protected void Start(){
