@@ -291,7 +291,7 @@ public class Lava : Slice
                 slice.walkability[j] = true;
             }
             slice.ComputeTraversability();
-            UnityEngine.Object.Destroy(((Component)slice.alternateMaterialParts[1]).gameObject);
+            UnityEngine.Object.Destroy(slice.alternateMaterialParts[1].gameObject);
         }
         else if (indexSpan.startIndex + indexSpan.width == slice.walkability.Length)
         {
@@ -325,7 +325,7 @@ public class Lava : Slice
                 slice.walkability[j] = true;
             }
             slice.ComputeTraversability();
-            UnityEngine.Object.Destroy(((Component)slice.alternateMaterialParts[1]).gameObject);
+            UnityEngine.Object.Destroy(slice.alternateMaterialParts[1].gameObject);
         }
         else if (indexSpan.startIndex != -1 && indexSpan.width != 0)
         {
