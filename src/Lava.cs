@@ -253,14 +253,12 @@ public class Lava : Slice
             indexSpan.startIndex = -1;
         }
 
-        Vector3 object2Scale;
         Vector3 newObjectScale;
         // Span on the left edge: part 0 shrinks to the rest of the row and moves right; part 1 is
         // destroyed.
         if (indexSpan.startIndex == 0)
         {
-            object2Scale = slice.alternateMaterialParts[0].localScale;
-            newObjectScale = object2Scale;
+            newObjectScale = slice.alternateMaterialParts[0].localScale;
             newObjectScale.Scale(new Vector3((float)(slice.walkability.Length - indexSpan.width) / slice.walkability.Length, 1f, 1f));
             slice.alternateMaterialParts[0].localScale = newObjectScale;
             slice.alternateMaterialParts[0].position += Vector3.left * indexSpan.width * 0.5f + Vector3.right * indexSpan.width;
@@ -295,8 +293,7 @@ public class Lava : Slice
         }
         else if (indexSpan.startIndex + indexSpan.width == slice.walkability.Length)
         {
-            object2Scale = slice.alternateMaterialParts[0].localScale;
-            newObjectScale = object2Scale;
+            newObjectScale = slice.alternateMaterialParts[0].localScale;
             newObjectScale.Scale(new Vector3((float)(slice.walkability.Length - indexSpan.width) / slice.walkability.Length, 1f, 1f));
             slice.alternateMaterialParts[0].localScale = newObjectScale;
             slice.alternateMaterialParts[0].position += Vector3.left * indexSpan.width * 0.5f;
@@ -329,13 +326,11 @@ public class Lava : Slice
         }
         else if (indexSpan.startIndex != -1 && indexSpan.width != 0)
         {
-            object2Scale = slice.alternateMaterialParts[0].localScale;
-            newObjectScale = object2Scale;
+            newObjectScale = slice.alternateMaterialParts[0].localScale;
             newObjectScale.Scale(new Vector3((float)indexSpan.startIndex / slice.walkability.Length, 1f, 1f));
             slice.alternateMaterialParts[0].localScale = newObjectScale;
             slice.alternateMaterialParts[0].position += Vector3.left * (slice.walkability.Length - indexSpan.startIndex) * 0.5f;
-            object2Scale = slice.alternateMaterialParts[1].localScale;
-            newObjectScale = object2Scale;
+            newObjectScale = slice.alternateMaterialParts[1].localScale;
             newObjectScale.Scale(new Vector3((float)(slice.walkability.Length - (indexSpan.startIndex + indexSpan.width)) / slice.walkability.Length, 1f, 1f));
             slice.alternateMaterialParts[1].localScale = newObjectScale;
             slice.alternateMaterialParts[1].position += Vector3.left * (indexSpan.startIndex + indexSpan.width) * 0.5f + Vector3.right * (indexSpan.startIndex + indexSpan.width);
