@@ -650,7 +650,7 @@ public class MainPlayer : MonoBehaviour
 		// Swipe thresholds scale with screen DPI. At dpi 318, minSwipe is 12 and minShootSqr is
 		// 144. A dpi of 0 counts as a factor of 1.
 		float dotsPerCM = (Screen.dpi != 0) ? Screen.dpi / 318.0f : 1.0f;
-		minSwipe = drownSpeed * dotsPerCM;
+		minSwipe = 12.0f * dotsPerCM;
 		minShootSqr = minSwipe*minSwipe;
 
 		//Cap them
