@@ -1348,13 +1348,13 @@ public class MainPlayer : MonoBehaviour
 
 		// Holds the angle from +z in degrees, 0 to 180. Sectors are 45° wide and centered on the
 		// eight compass directions; the sign of x picks east or west.
-		float dotProd = Vector2.Angle(target, Vector2.up);
-		if(dotProd < 22.5f)
+		float angle = Vector2.Angle(target, Vector2.up);
+		if(angle < 22.5f)
 		{
 			lastAutoAimDirection = ShootDirection.N;
 			return lastAutoAimDirection;
 		}
-		else if(dotProd >= 22.5f && dotProd < 67.5f)
+		else if(angle >= 22.5f && angle < 67.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1367,7 +1367,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 67.5f && dotProd < 112.5f)
+		else if(angle >= 67.5f && angle < 112.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1380,7 +1380,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 112.5f && dotProd < 157.5f)
+		else if(angle >= 112.5f && angle < 157.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1393,7 +1393,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 157.5f)
+		else if(angle >= 157.5f)
 		{
 			lastAutoAimDirection = ShootDirection.S;
 			return lastAutoAimDirection;
@@ -1437,12 +1437,12 @@ public class MainPlayer : MonoBehaviour
 	{
 		// Stick sectors are not equal: 50° for the cardinal directions and 40° for the diagonals.
 		// Boundaries are at 25, 65, 115 and 155 degrees.
-		float dotProd = Vector2.Angle(vec, Vector2.up);
-		if (dotProd < 25.0f)
+		float angle = Vector2.Angle(vec, Vector2.up);
+		if (angle < 25.0f)
 		{
 			return ShootDirection.N;
 		}
-		else if (dotProd >= 25.0f && dotProd < 65.0f)
+		else if (angle >= 25.0f && angle < 65.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1453,7 +1453,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.NW;
 			}
 		}
-		else if (dotProd >= 65.0f && dotProd < 115.0f)
+		else if (angle >= 65.0f && angle < 115.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1464,7 +1464,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.W;
 			}
 		}
-		else if (dotProd >= 115.0f && dotProd < 155.0f)
+		else if (angle >= 115.0f && angle < 155.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1475,7 +1475,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.SW;
 			}
 		}
-		else if (dotProd >= 155.0f)
+		else if (angle >= 155.0f)
 		{
 			return ShootDirection.S;
 		}
