@@ -1660,19 +1660,19 @@ public class MainPlayer : MonoBehaviour
 				// backtracking.
 				if(!curSlice().AllowBacktrack()) { return; }
 				var lastSlice = prevSlice();
-				var floater2 = lastSlice.FloaterAt(rayOrigin.x,0.0f);
-				if (floater2 == null)
-					floater2 = lastSlice.FloaterAt(rayOrigin.x,hopTime);
+				var prevFloater = lastSlice.FloaterAt(rayOrigin.x,0.0f);
+				if (prevFloater == null)
+					prevFloater = lastSlice.FloaterAt(rayOrigin.x,hopTime);
 
-				if (floater2 != null) {
+				if (prevFloater != null) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
 					}
-					this.floater = floater2;
+					this.floater = prevFloater;
 					directionOfTravel = d;
 					this.floater.BindPlayer (this);
-					floaterIndex = floater2.IndexAt (rayOrigin.x);
-					hopDest = floater2.PositionAt (floaterIndex) + Vector3.up * 0.5f;
+					floaterIndex = prevFloater.IndexAt (rayOrigin.x);
+					hopDest = prevFloater.PositionAt (floaterIndex) + Vector3.up * 0.5f;
 					var dPos = MapGenerator.Instance.UpdateProgress ((int)nextPos.z);
 					prevSliceInd += dPos;
 					curSliceInd += dPos;
@@ -1729,21 +1729,21 @@ public class MainPlayer : MonoBehaviour
 					}
 				}
 
-				var floater3 = curSlice().FloaterAt(rayOrigin.x,0.0f);
-				if (floater3 == null)
-					floater3 = curSlice().FloaterAt(rayOrigin.x,hopTime);
+				var sideFloater = curSlice().FloaterAt(rayOrigin.x,0.0f);
+				if (sideFloater == null)
+					sideFloater = curSlice().FloaterAt(rayOrigin.x,hopTime);
 
 				// The floater already ridden is excluded, so a failed step along it does not
 				// rebind to it.
-				if (floater3 != null && floater3 != lastFloater) {
+				if (sideFloater != null && sideFloater != lastFloater) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
 					}
-					this.floater = floater3;
+					this.floater = sideFloater;
 					directionOfTravel = d;
 					this.floater.BindPlayer (this);
-					floaterIndex = floater3.IndexAt (rayOrigin.x);
-					hopDest = floater3.PositionAt (floaterIndex) + Vector3.up * 0.5f;
+					floaterIndex = sideFloater.IndexAt (rayOrigin.x);
+					hopDest = sideFloater.PositionAt (floaterIndex) + Vector3.up * 0.5f;
 				} else if (curSlice().WalkableAt((int)nextPos.x) && curSlice().Claim((int)nextPos.x)) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
