@@ -1840,8 +1840,8 @@ public class MainPlayer : MonoBehaviour
 		if(GetComponent<AudioSource>() == null) { return; }
 		if(hero != null)
 		{
-			var a0 = hero.AdditionalMovementSound();
-			if(a0 != null) { GetComponent<AudioSource>().PlayOneShot(a0); }
+			var movementAudio = hero.AdditionalMovementSound();
+			if(movementAudio != null) { GetComponent<AudioSource>().PlayOneShot(movementAudio); }
 			//
 			var audio = hero.HopAudio(fast);
 			if(audio != null) { GetComponent<AudioSource>().PlayOneShot(audio); return; }
