@@ -650,7 +650,7 @@ public class MainPlayer : MonoBehaviour
 		// Swipe thresholds scale with screen DPI. At dpi 318, minSwipe is 12 and minShootSqr is
 		// 144. A dpi of 0 counts as a factor of 1.
 		float dotsPerCM = (Screen.dpi != 0) ? Screen.dpi / 318.0f : 1.0f;
-		minSwipe = drownSpeed * dotsPerCM;
+		minSwipe = 12.0f * dotsPerCM;
 		minShootSqr = minSwipe*minSwipe;
 
 		//Cap them
@@ -1348,13 +1348,13 @@ public class MainPlayer : MonoBehaviour
 
 		// Holds the angle from +z in degrees, 0 to 180. Sectors are 45° wide and centered on the
 		// eight compass directions; the sign of x picks east or west.
-		float dotProd = Vector2.Angle(target, Vector2.up);
-		if(dotProd < 22.5f)
+		float angle = Vector2.Angle(target, Vector2.up);
+		if(angle < 22.5f)
 		{
 			lastAutoAimDirection = ShootDirection.N;
 			return lastAutoAimDirection;
 		}
-		else if(dotProd >= 22.5f && dotProd < 67.5f)
+		else if(angle >= 22.5f && angle < 67.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1367,7 +1367,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 67.5f && dotProd < 112.5f)
+		else if(angle >= 67.5f && angle < 112.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1380,7 +1380,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 112.5f && dotProd < 157.5f)
+		else if(angle >= 112.5f && angle < 157.5f)
 		{
 			if (target.x > 0.0f)
 			{
@@ -1393,7 +1393,7 @@ public class MainPlayer : MonoBehaviour
 				return lastAutoAimDirection;
 			}
 		}
-		else if(dotProd >= 157.5f)
+		else if(angle >= 157.5f)
 		{
 			lastAutoAimDirection = ShootDirection.S;
 			return lastAutoAimDirection;
@@ -1437,12 +1437,12 @@ public class MainPlayer : MonoBehaviour
 	{
 		// Stick sectors are not equal: 50° for the cardinal directions and 40° for the diagonals.
 		// Boundaries are at 25, 65, 115 and 155 degrees.
-		float dotProd = Vector2.Angle(vec, Vector2.up);
-		if (dotProd < 25.0f)
+		float angle = Vector2.Angle(vec, Vector2.up);
+		if (angle < 25.0f)
 		{
 			return ShootDirection.N;
 		}
-		else if (dotProd >= 25.0f && dotProd < 65.0f)
+		else if (angle >= 25.0f && angle < 65.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1453,7 +1453,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.NW;
 			}
 		}
-		else if (dotProd >= 65.0f && dotProd < 115.0f)
+		else if (angle >= 65.0f && angle < 115.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1464,7 +1464,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.W;
 			}
 		}
-		else if (dotProd >= 115.0f && dotProd < 155.0f)
+		else if (angle >= 115.0f && angle < 155.0f)
 		{
 			if (vec.x > 0.0f)
 			{
@@ -1475,7 +1475,7 @@ public class MainPlayer : MonoBehaviour
 				return ShootDirection.SW;
 			}
 		}
-		else if (dotProd >= 155.0f)
+		else if (angle >= 155.0f)
 		{
 			return ShootDirection.S;
 		}
@@ -1660,19 +1660,19 @@ public class MainPlayer : MonoBehaviour
 				// backtracking.
 				if(!curSlice().AllowBacktrack()) { return; }
 				var lastSlice = prevSlice();
-				var floater2 = lastSlice.FloaterAt(rayOrigin.x,0.0f);
-				if (floater2 == null)
-					floater2 = lastSlice.FloaterAt(rayOrigin.x,hopTime);
+				var prevFloater = lastSlice.FloaterAt(rayOrigin.x,0.0f);
+				if (prevFloater == null)
+					prevFloater = lastSlice.FloaterAt(rayOrigin.x,hopTime);
 
-				if (floater2 != null) {
+				if (prevFloater != null) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
 					}
-					this.floater = floater2;
+					this.floater = prevFloater;
 					directionOfTravel = d;
 					this.floater.BindPlayer (this);
-					floaterIndex = floater2.IndexAt (rayOrigin.x);
-					hopDest = floater2.PositionAt (floaterIndex) + Vector3.up * 0.5f;
+					floaterIndex = prevFloater.IndexAt (rayOrigin.x);
+					hopDest = prevFloater.PositionAt (floaterIndex) + Vector3.up * 0.5f;
 					var dPos = MapGenerator.Instance.UpdateProgress ((int)nextPos.z);
 					prevSliceInd += dPos;
 					curSliceInd += dPos;
@@ -1729,21 +1729,21 @@ public class MainPlayer : MonoBehaviour
 					}
 				}
 
-				var floater3 = curSlice().FloaterAt(rayOrigin.x,0.0f);
-				if (floater3 == null)
-					floater3 = curSlice().FloaterAt(rayOrigin.x,hopTime);
+				var sideFloater = curSlice().FloaterAt(rayOrigin.x,0.0f);
+				if (sideFloater == null)
+					sideFloater = curSlice().FloaterAt(rayOrigin.x,hopTime);
 
 				// The floater already ridden is excluded, so a failed step along it does not
 				// rebind to it.
-				if (floater3 != null && floater3 != lastFloater) {
+				if (sideFloater != null && sideFloater != lastFloater) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
 					}
-					this.floater = floater3;
+					this.floater = sideFloater;
 					directionOfTravel = d;
 					this.floater.BindPlayer (this);
-					floaterIndex = floater3.IndexAt (rayOrigin.x);
-					hopDest = floater3.PositionAt (floaterIndex) + Vector3.up * 0.5f;
+					floaterIndex = sideFloater.IndexAt (rayOrigin.x);
+					hopDest = sideFloater.PositionAt (floaterIndex) + Vector3.up * 0.5f;
 				} else if (curSlice().WalkableAt((int)nextPos.x) && curSlice().Claim((int)nextPos.x)) {
 					if (this.floater != null) {
 						this.floater.UnbindPlayer ();
@@ -1840,8 +1840,8 @@ public class MainPlayer : MonoBehaviour
 		if(GetComponent<AudioSource>() == null) { return; }
 		if(hero != null)
 		{
-			var a0 = hero.AdditionalMovementSound();
-			if(a0 != null) { GetComponent<AudioSource>().PlayOneShot(a0); }
+			var movementAudio = hero.AdditionalMovementSound();
+			if(movementAudio != null) { GetComponent<AudioSource>().PlayOneShot(movementAudio); }
 			//
 			var audio = hero.HopAudio(fast);
 			if(audio != null) { GetComponent<AudioSource>().PlayOneShot(audio); return; }
