@@ -1681,15 +1681,15 @@ public class MapGenerator : MonoBehaviour
                 }
                 case SliceType.Road_Emergency:
                 {
-                    return TownRoad.CreateEmergency(coverage, (RoadDirection) ((Random.Range(0,2) == 0) ? 0 : 1));
+                    return TownRoad.CreateEmergency(coverage, (Random.Range(0,2) == 0) ? RoadDirection.Left : RoadDirection.Right);
                 }
                 case SliceType.Road_Parked:
                 {
-                    return TownRoad.CreateParked(coverage, (RoadDirection) ((Random.Range(0,2) == 0) ? 0 : 1), previousTraversability);
+                    return TownRoad.CreateParked(coverage, (Random.Range(0,2) == 0) ? RoadDirection.Left : RoadDirection.Right, previousTraversability);
                 }
                 case SliceType.Road_Regular:
                 {
-                    return TownRoad.CreateRegular(coverage, (RoadDirection) ((Random.Range(0,2) == 0) ? 0 : 1));
+                    return TownRoad.CreateRegular(coverage, (Random.Range(0,2) == 0) ? RoadDirection.Left : RoadDirection.Right);
                 }
                 
                 case SliceType.Forest_Chasm_Start:
