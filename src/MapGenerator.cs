@@ -1326,9 +1326,8 @@ public class MapGenerator : MonoBehaviour
         }
 
         /// <summary>
-        /// Each slice type maps to one builder. Types without a case, such as Forest_Stream's
-        /// neighbours like Tutorial_FirstKink_Post if missing, fall back to a desert blank. Roads
-        /// choose their direction here with a 50/50 roll.
+        /// Each slice type maps to one builder. A type without a case falls back to a desert blank.
+        /// Roads choose their direction here with a 50/50 roll.
         /// </summary>
         private Slice sliceTypeToSlice(int coverage, SliceType sliceType, bool[] previousTraversability = null)
         {
