@@ -35,12 +35,14 @@ public static class Commands
 
 	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	// A tap: the Button on the active object of that name gets the click (it ignores it unless active and interactable).
+	// A tap: the Button on the active object of that name gets the click (it ignores it unless active and interactable);
+	// while the boot screen (InitialBackground) covers the screen, a tap reaches no button.
 	static void Click(string name)
 	{
 		GameObject g = GameObject.Find(name);
 		Button b = g == null ? null : g.GetComponent<Button>();
-		if (b == null) Console.WriteLine("no active button " + name);
+		if (GameObject.Find("InitialBackground") != null) Console.WriteLine("the boot screen covers " + name);
+		else if (b == null) Console.WriteLine("no active button " + name);
 		else b.OnPointerClick(new PointerEventData(EventSystem.current));
 	}
 

@@ -19,4 +19,13 @@ public class LaunchTests : GameTest
 		Run("wait 2");
 		Assert.Equal("BEST SCORE: 12", TextOf("BestScoreText"));
 	}
+
+	[Fact]
+	public void ClickUnderBootScreenReachesNoButton()
+	{
+		Launch();
+		Run("click PlayButton", "wait 2");
+		Assert.True(GameObject.Find("StartMenu").activeInHierarchy);
+		Assert.Null(GameObject.Find("GameplayUI"));
+	}
 }
