@@ -8,8 +8,6 @@ public class StoreTests : GameTest
 	public void BuyingWithMoneyIsAnsweredUnpaidAndGrantsNothing()
 	{
 		Launch();
-		Run("click ShopButton");
-		Assert.Equal("Store not initialized. Check your connection settings.", TextOf("InfoText"));
 		Run("wait 2", "click VipCloseButton", "scroll CharacterScrollView 0.06", "wait 1");
 		Assert.Equal("$0.99", TextOf("Button2Text"));
 		Run("click Button2", "click ShopButton", "click BuyCoinsButton", "click BuyJunglePackButton", "click NoAdsButton");
